@@ -84,7 +84,8 @@ public class StorageBackpackData {
         // The slot key is built from myKey plus the location, while Locl reads from key,
         // BackpackId and the index joined in one call; both must produce the same string for the
         // slot to load back.
-        ObscuredPrefs.SetInt(LocalStorageHelper.ArrayToString(myKey, location), Backpack[location].Value);
+        IsExist(location, out Create data);
+        ObscuredPrefs.SetInt(LocalStorageHelper.ArrayToString(myKey, location), data.Value);
     }
 
     /// <summary>
