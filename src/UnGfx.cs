@@ -1,0 +1,11 @@
+using System;
+
+/// <summary>
+/// Small helpers shared by the game's scripts.
+/// </summary>
+public static class UnGfx {
+    // A server timestamp (seconds since 1970, UTC) as local time.
+    public static DateTime ConvertIntDateTime(double timeStamp) {
+        return new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(timeStamp).ToLocalTime();
+    }
+}
