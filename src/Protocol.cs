@@ -120,6 +120,10 @@ namespace tf {
         public int total_exchange_num;
     }
 
+    public class NoticeInfo {
+        public string content;
+    }
+
     public class CSUploadPhoneReq {
         public int active_type;
         public string content;

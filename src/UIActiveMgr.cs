@@ -13,6 +13,10 @@ public class UIActiveMgr {
 
     private readonly Dictionary<EnmActiveType, IActiveMode> m_modes = new Dictionary<EnmActiveType, IActiveMode>();
 
+    private UIActiveMgr() {
+        Register(EnmActiveType.EnmActiveTypeChristmas, new ActiveSorceExchangeMode());
+    }
+
     public void Register(EnmActiveType type, IActiveMode mode) {
         m_modes[type] = mode;
     }

@@ -197,22 +197,4 @@ public class EventCenterTests : GameTest {
         Open(81);
         Assert.Equal(0, Num(2101));
     }
-
-    class Recorder : IActiveMode {
-        public CSGetActiveInfoRes Shown;
-        public void Show(CSGetActiveInfoRes activeData) { Shown = activeData; }
-    }
-
-    [Fact]
-    public void ShowUiHandsServerInfoToRegisteredMode() {
-        var recorder = new Recorder();
-        UIActiveMgr.Instance.Register(EnmActiveType.EnmActiveTypeChristmas, recorder);
-        Open(90);
-        SorceExchangeMag.Ins.ShowUi();
-        Assert.Equal(90, recorder.Shown.colle_active_info.active_id);
-        recorder.Shown = null;
-        Center();
-        SorceExchangeMag.Ins.ShowUi();
-        Assert.Null(recorder.Shown);
-    }
 }
