@@ -168,7 +168,7 @@ public class SensorEyesAI : SensorBase
         {
             isSeeEnemy = false;
             Owner.WorldState.SetProperty(PropertyKey.Wait, true);
-            Owner.WorldState.SetProperty(PropertyKey.Wait, Random.Range(0.0f, 1.0f)); // 随机时间
+            Owner.WorldState.SetProperty(PropertyKey.WaitTime, Random.Range(0.0f, 1.0f)); // 随机时间
         }
     }
 

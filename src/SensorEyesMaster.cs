@@ -24,8 +24,7 @@ public class SensorEyesMaster : SensorBase
         this.fieldOfView = 120.0f;
 
         Owner.BlackBoard.VisibleTarget = null;
-        // A target stays locked for LockTargetTime; no code in this class advances NowTime, so
-        // only the other early returns in FindClosestEnemy decide whether that lock holds.
+        // A target stays locked for LockTargetTime; Update advances NowTime.
         ChangeTime = Owner.BlackBoard.LockTargetTime;
     }
 
@@ -50,6 +49,7 @@ public class SensorEyesMaster : SensorBase
     public override void Update()
     {
         // Unlike the AI sensor, this update has no Stop check and runs every frame.
+        NowTime += Time.deltaTime;
         Reset();
 
         enemy = FindClosestEnemy();

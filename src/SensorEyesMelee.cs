@@ -197,7 +197,7 @@ public class SensorEyesMelee : SensorBase
                             m_EscapeState = EscapeState.S1_Hidden;
                         }
                     
-                        else if(Vector3.Distance(m_HiddenPos , Owner.TransformEye.position)<max)
+                        else if(distance < max)
                         {
                             m_EscapeState = EscapeState.S3_Fighting;
                         }

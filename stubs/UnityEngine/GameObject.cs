@@ -93,6 +93,13 @@ namespace UnityEngine
         public Component GetComponent(string type) => go.GetComponent(type);
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
+        // This object's component, else the nearest parent's.
+        public T GetComponentInParent<T>()
+        {
+            for (var t = transform; !(t is null); t = t.parent)
+                if (t.go.GetComponent<T>() is T c) return c;
+            return default;
+        }
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.SendMessage(methodName, value, options);
         public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, options);
 

@@ -1,0 +1,51 @@
+// Stand-in for the game's AI agent: holds its blackboard, world state and memory, and loses Health when
+// hurt.
+using UnityEngine;
+
+public enum TeamType { None, Good, Bad }
+
+public class Agent : MonoBehaviour
+{
+    public TeamType Team;
+    public bool IsVisible = true;
+    public Transform TransformEye, TransformTarget;
+    public AgentBlackBoard BlackBoard = new AgentBlackBoard();
+    public WorldState WorldState = new WorldState();
+    public Memory Memory = new Memory();
+
+    public bool IsAlive { get { return BlackBoard.Health > 0; } }
+    public bool IsOwner { get { return Player.LocalInstance && Player.LocalInstance.Owner == this; } }
+    public Vector3 Position { get { return transform.position; } }
+    public Vector3 Forward { get { return transform.forward; } }
+
+    void Awake()
+    {
+        if (!TransformEye) TransformEye = transform;
+        if (!TransformTarget) TransformTarget = transform;
+        BlackBoard.Desires.Rotation = transform.rotation;
+    }
+
+    // Team None is nobody's friend.
+    public bool IsFriend(Agent other)
+    {
+        return Team != TeamType.None && other.Team == Team;
+    }
+
+    public void AddFactToMemory(Fact fact)
+    {
+        Memory.AddFact(fact);
+    }
+
+    // Health drops by the damage; the agent's actions get an injury, and a death once Health reaches 0.
+    public void TakeDamage(Agent attacker, float damage)
+    {
+        BlackBoard.Health -= damage;
+        BlackBoard.ActionAdd(new AgentActionInjury { Attacker = attacker });
+        if (BlackBoard.Health <= 0)
+            BlackBoard.ActionAdd(new AgentActionDeath { Attacker = attacker });
+    }
+}
+
+public class AgentHuman : Agent
+{
+}
