@@ -8,6 +8,7 @@ public class Agent : MonoBehaviour
 {
     public TeamType Team;
     public bool IsVisible = true;
+    public bool IsProxy;
     public Transform TransformEye, TransformTarget;
     public AgentBlackBoard BlackBoard = new AgentBlackBoard();
     public WorldState WorldState = new WorldState();
@@ -17,6 +18,7 @@ public class Agent : MonoBehaviour
     public bool IsOwner { get { return Player.LocalInstance && Player.LocalInstance.Owner == this; } }
     public Vector3 Position { get { return transform.position; } }
     public Vector3 Forward { get { return transform.forward; } }
+    public ComponentWeapons WeaponComponent { get { return GetComponent<ComponentWeapons>(); } }
 
     void Awake()
     {

@@ -135,7 +135,7 @@ public class ProjectileManager : MonoBehaviour
             CacheOfProjectiles.Add(typeIdx, cache);
         }
 
-        for (int i = 0; i < count - cache.Count; ++i)
+        for (int i = cache.Count; i < count; ++i)
         {
             GameObject inst = UnityEngine.Object.Instantiate(obj) as GameObject;
             Projectile p = inst.GetComponent<Projectile>();

@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -27,6 +28,9 @@ namespace UnityEngine
         {
             if (!(obj is null) && !EngineHost.doomed.Contains(obj)) EngineHost.doomed.Add(obj);
         }
+
+        // The components of type T on the active objects of the scene.
+        public static T[] FindObjectsOfType<T>() where T : Object => EngineHost.All().SelectMany(g => g.comps).OfType<T>().ToArray();
 
         public static T Instantiate<T>(T original) where T : Object => Clone(original, null, false, default, default);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Clone(original, parent, false, default, default);

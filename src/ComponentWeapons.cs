@@ -1,0 +1,17 @@
+// Stand-in for the agent's weapon component: its current weapon, busy while it reloads or switches.
+using UnityEngine;
+
+public class ComponentWeapons : MonoBehaviour
+{
+    public WeaponBase CurrentWeapon = new WeaponBase();
+
+    public WeaponBase GetCurrentWeapon() { return CurrentWeapon; }
+}
+
+[System.Serializable]
+public class WeaponBase
+{
+    public bool Busy;
+
+    public bool IsBusy() { return Busy; }
+}

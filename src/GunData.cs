@@ -1,0 +1,17 @@
+/// <summary>One gun: its current attributes, its weapon config and the seconds between shots.</summary>
+public class GunData
+{
+    public GunAttr curAttr = new GunAttr();
+    public WeaponConfig WeaponConfig = new WeaponConfig();
+    public float FireInterval;
+}
+
+public class GunAttr
+{
+    public float firePower, shootingRange;
+}
+
+public class WeaponConfig
+{
+    public int weaponType;
+}
