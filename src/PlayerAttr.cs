@@ -1,0 +1,7 @@
+/// <summary>
+/// The hero's attributes shown on the HUD.
+/// </summary>
+public class PlayerAttr
+{
+    public string heroName;
+}
