@@ -6,9 +6,12 @@ public enum MoneyType {
 	Diamond,
 }
 
-public enum EnemyBatchState {
-	Born,
-	Death,
+namespace LevelStateMechine {
+	// A wave of the level's enemies: born, or all dead.
+	public enum EnemyBatchState {
+		Born,
+		Death,
+	}
 }
 
 public enum PvpState {

@@ -1,3 +1,6 @@
+using System;
+using System.Linq;
+
 /// <summary>
 /// The player's progress through the levels: the number of unlocked levels, kept in the save data.
 /// </summary>
@@ -11,5 +14,15 @@ public class LevelPatternMgr {
         int num;
         int.TryParse(LocalStorageMgr.Instance.GetLocalData<StorageModel>(GoodsFactory.Types.TFire_LevelUnlockNum).SaveValue, out num);
         return num;
+    }
+
+    // The last unlocked level in id order, or null while none is unlocked.
+    public LevelAttr GetHighestUnlockLevel() {
+        int num = GetCurUnlockNum();
+        if (num <= 0) {
+            return null;
+        }
+        var levels = DataCenter.Instance.LevelAttrDB.Values.OrderBy(l => l.id).ToList();
+        return levels[Math.Min(num, levels.Count) - 1];
     }
 }

@@ -7,6 +7,7 @@ public class LevelSys : MonoBehaviour
     public LevelType LevelType;
     public PlayMode PlayMode = new PlayMode();
     public Agent Hero, CurOwner, EnemysTarget;
+    public int CurLevelID;
 
     void Awake()
     {
@@ -18,4 +19,5 @@ public class LevelSys : MonoBehaviour
     public Agent GetHero() { return Hero; }
     public Agent GetCurOwner() { return CurOwner; }
     public Agent GetEnemysTarget() { return EnemysTarget; }
+    public int GetCurLevelID() { return CurLevelID; }
 }
