@@ -38,13 +38,31 @@ public class Agent : MonoBehaviour
         Memory.AddFact(fact);
     }
 
-    // Health drops by the damage; the agent's actions get an injury, and a death once Health reaches 0.
+    // Health drops by the damage; the agent's actions get an injury, and a death once Health reaches 0. The
+    // owner's injury and every death are broadcast; the dead take no more damage.
     public void TakeDamage(Agent attacker, float damage)
     {
+        if (!IsAlive) return;
         BlackBoard.Health -= damage;
-        BlackBoard.ActionAdd(new AgentActionInjury { Attacker = attacker });
+        AgentActionInjury injury = new AgentActionInjury { Attacker = attacker };
+        BlackBoard.ActionAdd(injury);
+        if (IsOwner) Messenger.Broadcast<Agent, AgentActionInjury>("MSG_PLAYER_DAMAGE", this, injury);
         if (BlackBoard.Health <= 0)
-            BlackBoard.ActionAdd(new AgentActionDeath { Attacker = attacker });
+        {
+            AgentActionDeath death = new AgentActionDeath { Attacker = attacker };
+            BlackBoard.ActionAdd(death);
+            Messenger.Broadcast<Agent, AgentActionDeath>(IsOwner ? "MSG_PLAYER_DEATH" : "MSG_ENEMY_DEATH", this, death);
+        }
+    }
+
+    public GameObject GameObject { get { return gameObject; } }
+    public Transform Transform { get { return transform; } }
+    public ComponentSensors SensorsComponent;
+
+    // Back to full Health.
+    public void Realive()
+    {
+        BlackBoard.Health = BlackBoard.BaseSetup.MaxHealth;
     }
 }
 

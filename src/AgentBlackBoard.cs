@@ -1,6 +1,7 @@
 // Stand-in for the agent's blackboard: what its sensors, planner and actions share (sight and weapon
 // ranges, desires, target, Health) and the handler its actions go through.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 [Serializable]
@@ -22,6 +23,9 @@ public class AgentBlackBoard
     {
         if (ActionHandler != null) ActionHandler(action);
     }
+
+    public BaseSetup BaseSetup = new BaseSetup();
+    public bool bRealiving;
 }
 
 [Serializable]
@@ -42,10 +46,37 @@ public class GoapSetup
 public class RoleAttr
 {
     public EnemyAttr EAttr = new EnemyAttr();
+    public List<GunData> defaultWeapons = new List<GunData>();
+    static readonly Dictionary<int, RoleAttr> roles = new Dictionary<int, RoleAttr>();
+
+    // The model's role, made once and shared: Clone it before changing it.
+    public static RoleAttr Create(int modelId, bool isPlayer)
+    {
+        RoleAttr role;
+        if (!roles.TryGetValue(modelId, out role)) roles[modelId] = role = new RoleAttr();
+        return role;
+    }
+
+    public object Clone()
+    {
+        RoleAttr role = (RoleAttr)MemberwiseClone();
+        role.EAttr = (EnemyAttr)EAttr.Clone();
+        role.defaultWeapons = new List<GunData>(defaultWeapons);
+        return role;
+    }
 }
 
 [Serializable]
 public class EnemyAttr
 {
     public float attack;
+    public float hp;
+
+    public object Clone() { return MemberwiseClone(); }
+}
+
+[Serializable]
+public class BaseSetup
+{
+    public float MaxHealth = 100, disappearTime;
 }

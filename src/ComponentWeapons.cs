@@ -1,4 +1,5 @@
 // Stand-in for the agent's weapon component: its current weapon, busy while it reloads or switches.
+using System.Collections.Generic;
 using UnityEngine;
 
 public class ComponentWeapons : MonoBehaviour
@@ -6,6 +7,15 @@ public class ComponentWeapons : MonoBehaviour
     public WeaponBase CurrentWeapon = new WeaponBase();
 
     public WeaponBase GetCurrentWeapon() { return CurrentWeapon; }
+
+    public Transform hand;
+    public List<WeaponBase> Weapons = new List<WeaponBase>();
+
+    // The weapon of that id becomes the current one.
+    public void SwitchWeapons(int weaponId)
+    {
+        CurrentWeapon = Weapons.Find(w => w.GunData.WeaponID == weaponId);
+    }
 }
 
 [System.Serializable]
@@ -14,4 +24,12 @@ public class WeaponBase
     public bool Busy;
 
     public bool IsBusy() { return Busy; }
+
+    public GunData GunData;
+
+    // The damage of each shot, which the gun's projectiles deal.
+    public void SetDamage(float damage)
+    {
+        GunData.curAttr.firePower = damage;
+    }
 }

@@ -4,6 +4,14 @@ public class GunData
     public GunAttr curAttr = new GunAttr();
     public WeaponConfig WeaponConfig = new WeaponConfig();
     public float FireInterval;
+    public int WeaponID, Level;
+
+    // An enemy's gun: the weapon and its level.
+    public void EnemyInit(int weaponId, int level)
+    {
+        WeaponID = weaponId;
+        Level = level;
+    }
 }
 
 public class GunAttr

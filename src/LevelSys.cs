@@ -18,4 +18,39 @@ public class LevelSys : MonoBehaviour
     public Agent GetHero() { return Hero; }
     public Agent GetCurOwner() { return CurOwner; }
     public Agent GetEnemysTarget() { return EnemysTarget; }
+
+    public int CurLevelID;
+
+    // The play mode's components run once a frame.
+    void Update()
+    {
+        PlayMode.Update();
+    }
+
+    public LevelAttr GetCurLevelAttr() { return DataCenter.Instance.LevelAttrDB[CurLevelID]; }
+
+    // An enemy agent of the role at the position, with its weapons, AI and sensors, listed in the game zone.
+    public Agent CreateEnemy(RoleAttr role, Vector3 pos)
+    {
+        GameObject go = new GameObject("Enemy");
+        go.transform.position = pos;
+        Agent agent = go.AddComponent<AgentHuman>();
+        agent.Team = TeamType.Bad;
+        agent.BlackBoard.ModelData = role;
+        agent.BlackBoard.Health = agent.BlackBoard.BaseSetup.MaxHealth = role.EAttr.hp;
+        ComponentWeapons weapons = go.AddComponent<ComponentWeapons>();
+        weapons.hand = new GameObject("hand").transform;
+        weapons.hand.SetParent(go.transform, false);
+        foreach (GunData gun in role.defaultWeapons) weapons.Weapons.Add(new WeaponBase { GunData = gun });
+        go.AddComponent<ComponentEnemy>();
+        agent.SensorsComponent = go.AddComponent<ComponentSensors>();
+        GameZone.Instance.Enemies.Add(agent);
+        return agent;
+    }
+
+    // The hero comes back to life.
+    public void Realive()
+    {
+        Hero.Realive();
+    }
 }

@@ -11,6 +11,14 @@ public class ModeCompBase
     public virtual void Initialize()
     {
     }
+
+    public virtual void Uninitialize()
+    {
+    }
+
+    public virtual void Update()
+    {
+    }
 }
 
 public class PlayMode
@@ -28,5 +36,10 @@ public class PlayMode
         ModeCompBase comp;
         comps.TryGetValue(type, out comp);
         return comp as T;
+    }
+
+    public void Update()
+    {
+        foreach (ModeCompBase comp in comps.Values) comp.Update();
     }
 }
