@@ -6,6 +6,8 @@ namespace tf {
         CS_GET_ACTIVE_INFO_REQ = 1,
         CS_EXCHANGE_AWARD_REQ,
         CS_UPLOAD_PHONE_REQ,
+        CS_GET_ACTIVE_CENTER_REQ,
+        CS_GET_NOTICE_REQ,
     }
 
     public enum EnmActiveType {
@@ -56,6 +58,7 @@ namespace tf {
         }
 
         public List<ActiveInfo> active_info_list = new List<ActiveInfo>();
+        public uint timestamp;
     }
 
     public class CheckinGoodsInfo {

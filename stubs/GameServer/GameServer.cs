@@ -1,5 +1,6 @@
 // Stand-in for the game server: keeps the events it is given and answers the requests HH sends (an event's
-// info by type; exchange award, counting down each reward's remaining exchanges; phone uploads, kept).
+// info by type; exchange award, counting down each reward's remaining exchanges; phone uploads, kept; the
+// event center with the server's time; the notice).
 using System.Collections.Generic;
 using tf;
 
@@ -7,6 +8,8 @@ public static class GameServer {
     public const int RetNoneLeft = 1;
     private static readonly Dictionary<int, CSGetActiveInfoRes> m_actives = new Dictionary<int, CSGetActiveInfoRes>();
     public static readonly List<CSUploadPhoneReq> Uploads = new List<CSUploadPhoneReq>();
+    public static readonly CSGetActiveCenterRes Center = new CSGetActiveCenterRes();
+    public static NoticeInfo Notice;
 
     public static void SetActive(CSGetActiveInfoRes info) { m_actives[info.active_type] = info; }
 
@@ -18,6 +21,11 @@ public static class GameServer {
                 return new Net.Message(req.Cmd, info);
             case CSCmdType.CS_EXCHANGE_AWARD_REQ:
                 return new Net.Message(req.Cmd, Exchange(req.Body<CSExchangeAwardReq>()));
+            case CSCmdType.CS_GET_ACTIVE_CENTER_REQ:
+                Center.timestamp = (uint)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                return new Net.Message(req.Cmd, Center);
+            case CSCmdType.CS_GET_NOTICE_REQ:
+                return new Net.Message(req.Cmd, Notice);
             case CSCmdType.CS_UPLOAD_PHONE_REQ:
                 Uploads.Add(req.Body<CSUploadPhoneReq>());
                 return new Net.Message(req.Cmd, null);

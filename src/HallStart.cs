@@ -1,0 +1,25 @@
+using Net.HttpHelper;
+using tf;
+using UnityEngine;
+
+/// <summary>
+/// The hall scene's start: builds the event center from the server's running events and shows the
+/// server's notice.
+/// </summary>
+public class HallStart : MonoBehaviour {
+    void Start() {
+        DataStatistics.Instance.Init();
+        new OperateCenter();
+        HH.SendMsg(CSCmdType.CS_GET_ACTIVE_CENTER_REQ, null, msg => {
+            CSGetActiveCenterRes res = msg.Body<CSGetActiveCenterRes>();
+            OperateCenter.Instance.SetActiveCenter(res, res.timestamp);
+        });
+        HH.SendMsg(CSCmdType.CS_GET_NOTICE_REQ, null, msg => {
+            HallSys.Instance.noticeInfo = msg.Body<NoticeInfo>();
+            if (HallSys.Instance.noticeInfo != null) {
+                GameNoticeMgr.Instance.LoadUI();
+            }
+        });
+        DataStatistics.StatisticsMainWindowEnter();
+    }
+}
