@@ -19,12 +19,19 @@ public class Agent : MonoBehaviour
     public Vector3 Position { get { return transform.position; } }
     public Vector3 Forward { get { return transform.forward; } }
     public ComponentWeapons WeaponComponent { get { return GetComponent<ComponentWeapons>(); } }
+    public Transform Transform { get { return transform; } }
+    public GameObject GameObject { get { return gameObject; } }
+    // A man-sized box standing where the agent is.
+    public Bounds Bounds { get { return new Bounds(Position + Vector3.up, new Vector3(1, 2, 1)); } }
+    public Vector3 BoundCenter { get { return Bounds.center; } }
+    public SkinnedMeshRenderer[] BodySkinnerMeshs { get { return GetComponentsInChildren<SkinnedMeshRenderer>(true); } }
 
     void Awake()
     {
         if (!TransformEye) TransformEye = transform;
         if (!TransformTarget) TransformTarget = transform;
         BlackBoard.Desires.Rotation = transform.rotation;
+        BlackBoard.Owner = this;
     }
 
     // Team None is nobody's friend.

@@ -15,6 +15,13 @@ public class AgentBlackBoard
     public Desires Desires = new Desires();
     public GoapSetup GoapSetup = new GoapSetup();
     public RoleAttr ModelData;
+    public Agent Owner, DangerousEnemy;
+    public GunData GunData, TempGunData;
+    public float ReloadEndTime;
+    public bool bRealiving;
+    public BaseSetup BaseSetup = new BaseSetup();
+    public System.Collections.Generic.List<Vector3> PatrolPoint = new System.Collections.Generic.List<Vector3>();
+    public System.Collections.Generic.List<int> StayPoints = new System.Collections.Generic.List<int>();
 
     public event Action<AgentAction> ActionHandler;
 
@@ -29,6 +36,7 @@ public class Desires
 {
     public Quaternion Rotation = Quaternion.identity;
     public bool WeaponTriggerOn;
+    public int Gadget;
 }
 
 [Serializable]
@@ -42,10 +50,20 @@ public class GoapSetup
 public class RoleAttr
 {
     public EnemyAttr EAttr = new EnemyAttr();
+    public PlayerAttr PAttr;
 }
 
 [Serializable]
 public class EnemyAttr
 {
     public float attack;
+    public int id, boss;
+    public float hp;
+    public string name, pic;
+}
+
+[Serializable]
+public class BaseSetup
+{
+    public float MaxHealth = 100;
 }

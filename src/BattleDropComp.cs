@@ -11,4 +11,9 @@ public class BattleDropComp : ModeCompBase
     }
 
     public Vector3 GetSupplyPackagePos() { return SupplyPackagePos; }
+
+    // When the next air drop lands; GetParadropTime gives the whole seconds left.
+    public float ParadropAt;
+
+    public int GetParadropTime() { return System.Math.Max(0, (int)(ParadropAt - Time.time)); }
 }

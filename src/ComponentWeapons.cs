@@ -6,6 +6,10 @@ public class ComponentWeapons : MonoBehaviour
     public WeaponBase CurrentWeapon = new WeaponBase();
 
     public WeaponBase GetCurrentWeapon() { return CurrentWeapon; }
+
+    public Transform hand;
+
+    public bool CanChangeWeapon() { return !CurrentWeapon.IsBusy(); }
 }
 
 [System.Serializable]
@@ -14,4 +18,6 @@ public class WeaponBase
     public bool Busy;
 
     public bool IsBusy() { return Busy; }
+
+    public GunData WeaponData;
 }

@@ -12,9 +12,14 @@ public class VictoryCondition
     public string[] param;
 }
 
-public class CustomVictoryComp
+public class CustomVictoryComp : ModeCompBase
 {
     public VictoryCondition curCondition;
+
+    public override void Initialize()
+    {
+        m_type = ModeComponentType.COMP_VICTORY;
+    }
 
     public VictoryCondition GetCurCondition()
     {

@@ -15,6 +15,7 @@ public class DataCenter {
     public Dictionary<int, Items> ItemsDB = Load<Items>("Items");
     public Dictionary<int, Goods> GoodsDB = Load<Goods>("Goods");
     public Dictionary<int, LevelAttr> LevelAttrDB = Load<LevelAttr>("LevelAttr");
+    public Dictionary<int, WeaponConfig> WeaponDB = Load<WeaponConfig>("Weapon");
 
     private static Dictionary<int, T> Load<T>(string name) where T : new() {
         var table = new Dictionary<int, T>();
@@ -52,4 +53,5 @@ public class LevelAttr {
     public int id;
     public int id_sta;
     public string levelDataName;
+    public string levelTrigger, triggerID;
 }

@@ -5,4 +5,11 @@ public class EscapeComp : ModeCompBase
     {
         m_type = ModeComponentType.COMP_ESCAPE;
     }
+
+    // The players of the match and the hero's rebirths left.
+    public readonly System.Collections.Generic.List<Agent> agents = new System.Collections.Generic.List<Agent>();
+    public int heroResetToBornNum;
+
+    public int SurviveNum() { return agents.FindAll(a => a.IsAlive).Count; }
+    public int GetHeroResetToBornNum() { return heroResetToBornNum; }
 }

@@ -13,6 +13,7 @@ public class GoodsFactory {
         TFire_ActiveID,
         TFire_ActiveSorceExchange,
         TFire_LevelUnlockNum,
+        TFire_Gun,
     }
 
     public struct GoodsStandard {

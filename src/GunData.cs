@@ -4,14 +4,20 @@ public class GunData
     public GunAttr curAttr = new GunAttr();
     public WeaponConfig WeaponConfig = new WeaponConfig();
     public float FireInterval;
+    public int WeaponID, AmmoInClip, MaxAmmoInClip;
 }
 
 public class GunAttr
 {
     public float firePower, shootingRange;
+    public int magazineSize;
+    public float reloadSpeed, diffuseRatio;
 }
 
 public class WeaponConfig
 {
     public int weaponType;
+    public int id, magazineSize;
+    public string weaponName, weaponPic;
+    public float reloadTime, reloadSize, reloadSpeed, diffuseRatio;
 }

@@ -16,6 +16,15 @@ public class ItemMgr {
         return item != null ? (int)item.Number : 0;
     }
 
+    // The items carried in the current battle (escape mode), by id.
+    public readonly System.Collections.Generic.Dictionary<int, int> battleItems = new System.Collections.Generic.Dictionary<int, int>();
+
+    public int GetBattleItemNum(int itemID) {
+        int num;
+        battleItems.TryGetValue(itemID, out num);
+        return num;
+    }
+
     public void AddItem(int itemID, int number) {
         Model.AddLocalData(itemID, number);
     }

@@ -18,4 +18,14 @@ public class LevelSys : MonoBehaviour
     public Agent GetHero() { return Hero; }
     public Agent GetCurOwner() { return CurOwner; }
     public Agent GetEnemysTarget() { return EnemysTarget; }
+
+    // The level's id, whether grenades and cures may be used, and the living agents of the zone.
+    public int CurLevelID;
+    public bool Grenades = true, Cure = true;
+
+    public LevelAttr GetCurLevelAttr() { return DataCenter.Instance.LevelAttrDB[CurLevelID]; }
+    public bool CanUseGrenades() { return Grenades; }
+    public bool CanUseCure() { return Cure; }
+    public System.Collections.Generic.List<Agent> GetAllAliveNPC() { return GameZone.Instance.Enemies.FindAll(a => a.IsAlive); }
+    public System.Collections.Generic.List<Agent> GetAllEnemysUnObj() { return GameZone.Instance.Enemies.FindAll(a => a.IsAlive && !a.IsFriend(Hero)); }
 }

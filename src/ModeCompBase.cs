@@ -1,7 +1,7 @@
 // Stand-in for the level's play mode: holds its mode components by type.
 using System.Collections.Generic;
 
-public enum ModeComponentType { COMP_BATTLEFIELD_DROP, COMP_ESCAPE, COMP_ESCAPE_ENEMY }
+public enum ModeComponentType { COMP_BATTLEFIELD_DROP, COMP_ESCAPE, COMP_ESCAPE_ENEMY, COMP_VICTORY, COMP_ENEMYMGR }
 
 /// <summary>One part of a play mode's rules; Initialize sets its type.</summary>
 public class ModeCompBase
@@ -28,5 +28,10 @@ public class PlayMode
         ModeCompBase comp;
         comps.TryGetValue(type, out comp);
         return comp as T;
+    }
+
+    public ModeCompBase GetComponent(ModeComponentType type)
+    {
+        return GetComponent<ModeCompBase>(type);
     }
 }

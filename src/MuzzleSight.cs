@@ -42,6 +42,17 @@ public class MuzzleSight : MonoBehaviour
             sprite.color = color;
     }
 
+    public void SetAgentBlackBoard(AgentBlackBoard blackBoard)
+    {
+        DectSightType(blackBoard.GunData);
+    }
+
+    // A gun in hand aims with the normal sight.
+    public void DectSightType(GunData gun)
+    {
+        SetSightType(SightType.Normal);
+    }
+
     private void Apply()
     {
         for (int i = 0; i < sights.Length; i++)

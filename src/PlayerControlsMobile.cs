@@ -28,6 +28,11 @@ public class PlayerControlsMobile
         Commands.Add("OnRockerEvent " + rocker.name + " " + rocker.isPress + " " + rocker.axis);
     }
 
+    public static void OnChangeWeapon(GunData gun)
+    {
+        Commands.Add("OnChangeWeapon " + gun.WeaponID);
+    }
+
     public static void Fire(Action onFired)
     {
         Commands.Add("Fire");

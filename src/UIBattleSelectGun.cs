@@ -9,6 +9,6 @@ public class UIBattleSelectGun : MonoBehaviour
 
     public void SetIcon(string name)
     {
-        icon.mainTexture = Resources.Load<Texture>(name);
+        UIHelper.LoadTexture(name, texture => icon.mainTexture = texture);
     }
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -129,4 +130,102 @@ public class HudWidgetTests : GameTest {
         go.SendMessage("OnPress", false);
         Assert.Equal(1, clicks);
     }
+
+    [Fact]
+    public void PlayerStatusShowsHealthWarnsAndTurnsTheHitEffect() {
+        var hero = BattleScene.Level(LevelType.Level_Normal_Type).GetHero();
+        var ui = BattleScene.Start();
+        var hp = BattleScene.Find<UILabel>(ui, "player_status/slider_HP/label_HP");
+        var warning = BattleScene.Obj(ui, "player_status/hpwarrning");
+        var hit = ui.PlayerStatus.hitEffect;
+        Assert.Equal(("Hero", "100", 1f, false), (BattleScene.Text(ui, "player_status/label_playername"), hp.text, ui.PlayerStatus.GetComponentInChildren<UISlider>().value, warning.activeSelf));
+        hero.BlackBoard.Health = 20;
+        var attacker = new GameObject("enemy", typeof(AgentHuman)).GetComponent<Agent>();
+        attacker.transform.position = new Vector3(10, 0, 0);
+        hit.GetComponent<UISprite>().alpha = 0;
+        Messenger.Broadcast("MSG_PLAYER_DAMAGE", hero, new AgentActionInjury { Attacker = attacker });
+        Assert.Equal(("20", true, true, 1f), (hp.text, warning.activeSelf, hit.activeSelf, hit.GetComponent<UISprite>().alpha));
+        Assert.Equal(270, hit.transform.eulerAngles.z, 2);
+        EngineHost.RunSeconds(1.5f);
+        Assert.Equal(2, SoundMgr.Instance.playedClips.FindAll(c => c == "fight_heart").Count);
+
+        Messenger.Broadcast("MSG_PLAYER_DEATH", hero, new AgentActionDeath());
+        Assert.Equal(("0", false), (hp.text, warning.activeSelf));
+        hero.BlackBoard.Health = 50.7f;
+        Messenger.Broadcast("MSG_BATTLEITEM_USE", hero);
+        Assert.Equal("50", hp.text);
+        UnityEngine.Object.Destroy(ui.gameObject);
+        EngineHost.Step();
+        Messenger.Broadcast("MSG_BATTLEITEM_USE", hero);
+        Assert.Equal("50", hp.text);
+    }
+
+    [Fact]
+    public void WeaponSelectShowsThePackAndChangesGuns() {
+        var hero = BattleScene.Level(LevelType.Level_Normal_Type).GetHero();
+        var guns = LocalStorageMgr.Instance.GetLocalData<StorageGunModel>(GoodsFactory.Types.TFire_Gun);
+        guns.SetBackpack(0, 1, 1401);
+        var ui = BattleScene.Start();
+        var weapon = ui.Weapon_Selection;
+        var bullets = BattleScene.Find<UILabel>(ui, "weapon/weaponBG/lbl_bullet");
+        var spare = BattleScene.Find<UIBattleSelectGun>(ui, "weapon/container/gun");
+        System.Func<string> shown = () => weapon.lblGunName.text + " " + BattleScene.Find<UITexture>(ui, "weapon/weaponBG/weaponSprite").mainTexture.name
+            + " " + bullets.text + " " + (spare.gameObject.activeSelf ? spare.icon.mainTexture.name : "-");
+        Assert.Equal("步枪 weapon_1101 30/30 weapon_1401", shown());
+        int changes = GuideRecordMgr.Instance.changeGunTimes;
+        hero.WeaponComponent.CurrentWeapon.Busy = true;
+        EngineHost.Step();
+        BattleScene.Click(ui, "inputpanel/btn_change");
+        Assert.Equal("步枪 weapon_1101 30/30 weapon_1401", shown());
+        hero.WeaponComponent.CurrentWeapon.Busy = false;
+        EngineHost.Step();
+        BattleScene.Click(ui, "inputpanel/btn_change");
+        Assert.Equal(("狙击枪 weapon_1401 5/5 weapon_1101", changes + 1), (shown(), GuideRecordMgr.Instance.changeGunTimes));
+        Assert.Equal("OnChangeWeapon 1401", PlayerControlsMobile.Commands.Last());
+
+        weapon.RefershRealTimeGunData(GunMgr.Instance.GetGunById(9901));
+        Assert.Equal(("机枪塔", false), (weapon.lblGunName.text, bullets.gameObject.activeSelf));
+        var uzi = GunMgr.Instance.GetGunById(1201);
+        uzi.AmmoInClip = uzi.MaxAmmoInClip = 50;
+        weapon.RefershRealTimeGunData(uzi);
+        Assert.Equal("冲锋枪 weapon_1201 [FFFF00]50/50 weapon_1101", shown());
+        guns.SetUseBackpack(1);
+        weapon.UpWeaponBag();
+        Assert.Equal("步枪 weapon_1101 30/30 -", shown());
+    }
+}
+
+/// <summary>The battle as the level sets it up: level, zone, player and timer with the main camera at the origin
+/// looking along z, the UI camera, and the hero holding gun 1101.</summary>
+static class BattleScene {
+    public static LevelSys Level(LevelType type) {
+        var world = new GameObject("Battle", typeof(Camera), typeof(GameCamera), typeof(GameZone), typeof(LevelSys), typeof(Player), typeof(Timer));
+        world.tag = "MainCamera";
+        new GameObject("UI Camera", typeof(Camera), typeof(UICamera));
+        var hero = new GameObject("hero", typeof(AgentHuman), typeof(ComponentWeapons)).GetComponent<Agent>();
+        hero.Team = TeamType.Good;
+        new GameObject("body_gebo", typeof(SkinnedMeshRenderer)).transform.SetParent(hero.transform, false);
+        hero.WeaponComponent.hand = new GameObject("hand").transform;
+        hero.BlackBoard.ModelData = new RoleAttr { PAttr = new PlayerAttr { heroName = "Hero" } };
+        hero.BlackBoard.GunData = hero.WeaponComponent.CurrentWeapon.WeaponData = GunMgr.Instance.GetGunById(1101);
+        var level = world.GetComponent<LevelSys>();
+        level.LevelType = type;
+        level.CurLevelID = 1001;
+        level.Hero = level.CurOwner = world.GetComponent<Player>().Owner = hero;
+        PlayerControlsMobile.Commands.Clear();
+        SoundMgr.Instance.playedClips.Clear();
+        CVar.GetSafeCvar("EnableAutoFire", true).Boolean = true;
+        return level;
+    }
+
+    public static UIBattle Start() {
+        BattleMgr.Ins.StartBattle();
+        EngineHost.Run(2);
+        return BattleMgr.Ins.uiBattle;
+    }
+
+    public static GameObject Obj(Component ui, string path) => ui.transform.Find(path).gameObject;
+    public static T Find<T>(Component ui, string path) => Obj(ui, path).GetComponent<T>();
+    public static string Text(Component ui, string path) => Find<UILabel>(ui, path).text;
+    public static void Click(Component ui, string path) => Obj(ui, path).SendMessage("OnClick");
 }

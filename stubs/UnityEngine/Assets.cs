@@ -36,4 +36,7 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip clip, float volumeScale = 1) { if (clip) Played.Add(clip); }
         public void Stop() => isPlaying = false;
     }
+
+    // A skinned body mesh; nothing is drawn.
+    public class SkinnedMeshRenderer : Component { }
 }
