@@ -684,6 +684,7 @@ public class UIBattle : UIBase
     {
 	    var levelDataAttr = LevelSys.Instance.GetCurLevelAttr();
         targetArrowList = new List<BaseSwitch>();
+        direct.SetActive(false);
         var arrowId = levelDataAttr.levelTrigger;
         // The raw levelTrigger string is shown as the target text.
         lblLevelTarget.text = arrowId;
