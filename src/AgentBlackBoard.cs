@@ -16,6 +16,13 @@ public class AgentBlackBoard
     public Desires Desires = new Desires();
     public GoapSetup GoapSetup = new GoapSetup();
     public RoleAttr ModelData;
+    public Agent Owner, DangerousEnemy;
+    public GunData GunData, TempGunData;
+    public float ReloadEndTime;
+    public bool bRealiving;
+    public BaseSetup BaseSetup = new BaseSetup();
+    public List<Vector3> PatrolPoint = new List<Vector3>();
+    public List<int> StayPoints = new List<int>();
 
     public event Action<AgentAction> ActionHandler;
 
@@ -23,9 +30,6 @@ public class AgentBlackBoard
     {
         if (ActionHandler != null) ActionHandler(action);
     }
-
-    public BaseSetup BaseSetup = new BaseSetup();
-    public bool bRealiving;
 }
 
 [Serializable]
@@ -33,6 +37,7 @@ public class Desires
 {
     public Quaternion Rotation = Quaternion.identity;
     public bool WeaponTriggerOn;
+    public int Gadget;
 }
 
 [Serializable]
@@ -64,13 +69,16 @@ public class RoleAttr
         role.defaultWeapons = new List<GunData>(defaultWeapons);
         return role;
     }
+    public PlayerAttr PAttr;
 }
 
 [Serializable]
 public class EnemyAttr
 {
     public float attack;
+    public int id, boss;
     public float hp;
+    public string name, pic;
 
     public object Clone() { return MemberwiseClone(); }
 }

@@ -14,8 +14,10 @@ public class ComponentWeapons : MonoBehaviour
     // The weapon of that id becomes the current one.
     public void SwitchWeapons(int weaponId)
     {
-        CurrentWeapon = Weapons.Find(w => w.GunData.WeaponID == weaponId);
+        CurrentWeapon = Weapons.Find(w => w.WeaponData.WeaponID == weaponId);
     }
+
+    public bool CanChangeWeapon() { return !CurrentWeapon.IsBusy(); }
 }
 
 [System.Serializable]
@@ -25,11 +27,11 @@ public class WeaponBase
 
     public bool IsBusy() { return Busy; }
 
-    public GunData GunData;
+    public GunData WeaponData;
 
     // The damage of each shot, which the gun's projectiles deal.
     public void SetDamage(float damage)
     {
-        GunData.curAttr.firePower = damage;
+        WeaponData.curAttr.firePower = damage;
     }
 }

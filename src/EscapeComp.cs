@@ -1,5 +1,6 @@
 // Stand-in for the escape mode's rules.
 using System.Collections.Generic;
+using System.Linq;
 
 public class EscapeComp : ModeCompBase
 {
@@ -25,4 +26,7 @@ public class EscapeComp : ModeCompBase
         ResetsLeft[agent]--;
         return true;
     }
+
+    public int SurviveNum() { return ResetsLeft.Keys.Count(a => a.IsAlive); }
+    public int GetHeroResetToBornNum() { int num; ResetsLeft.TryGetValue(LevelSys.Instance.GetHero(), out num); return num; }
 }

@@ -41,7 +41,7 @@ public class LevelSys : MonoBehaviour
         ComponentWeapons weapons = go.AddComponent<ComponentWeapons>();
         weapons.hand = new GameObject("hand").transform;
         weapons.hand.SetParent(go.transform, false);
-        foreach (GunData gun in role.defaultWeapons) weapons.Weapons.Add(new WeaponBase { GunData = gun });
+        foreach (GunData gun in role.defaultWeapons) weapons.Weapons.Add(new WeaponBase { WeaponData = gun });
         go.AddComponent<ComponentEnemy>();
         agent.SensorsComponent = go.AddComponent<ComponentSensors>();
         GameZone.Instance.Enemies.Add(agent);
@@ -53,4 +53,12 @@ public class LevelSys : MonoBehaviour
     {
         Hero.Realive();
     }
+
+    // Whether grenades and cures may be used, and the living agents of the zone.
+    public bool Grenades = true, Cure = true;
+
+    public bool CanUseGrenades() { return Grenades; }
+    public bool CanUseCure() { return Cure; }
+    public System.Collections.Generic.List<Agent> GetAllAliveNPC() { return GameZone.Instance.Enemies.FindAll(a => a.IsAlive); }
+    public System.Collections.Generic.List<Agent> GetAllEnemysUnObj() { return GameZone.Instance.Enemies.FindAll(a => a.IsAlive && !a.IsFriend(Hero)); }
 }

@@ -46,7 +46,7 @@ public class EscapeModeTests : GameTest, System.IDisposable {
         Assert.All(all, a => Assert.Contains(a.Position, Points));
         Assert.All(all, a => Assert.True(Arrow(a).transform.Find("red").gameObject.activeSelf && !Arrow(a).transform.Find("green").gameObject.activeSelf));
         var e = enemies[1];
-        var gun = e.WeaponComponent.GetCurrentWeapon().GunData;
+        var gun = e.WeaponComponent.GetCurrentWeapon().WeaponData;
         Assert.Equal((100f, 12, 2, 6f), (e.BlackBoard.Health, gun.WeaponID, gun.Level, gun.curAttr.firePower));
         Assert.Equal(2, e.GetComponent<ComponentRobotMelee>().AIDataId);
         EngineHost.Step();
