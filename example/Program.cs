@@ -13,6 +13,7 @@ public static class Program {
         EngineHost.Reset();
         ServerData();
         Hall();
+        Battle();
     }
 
     // What the game server stand-in holds: one running points-exchange event and a notice.
@@ -44,6 +45,52 @@ public static class Program {
         PrintLabels(window.gameObject);
         window.m_bIntegral.gameObject.SendMessage("OnClick");
         PrintLabels(window.m_integralInfo);
+    }
+
+    static void Battle() {
+        Console.WriteLine("== Battle");
+        // The battle scene: the main camera rig with the level system, the UI camera, the hero and the
+        // projectile manager.
+        var world = new GameObject("Battle", typeof(Camera), typeof(GameCamera), typeof(GameZone), typeof(LevelSys), typeof(Player), typeof(Timer), typeof(CombatEffectsManager));
+        world.tag = "MainCamera";
+        world.transform.position = new Vector3(0, 3, -6);
+        new GameObject("UI Camera", typeof(Camera), typeof(UICamera));
+        var hero = new GameObject("hero", typeof(AgentHuman), typeof(ComponentWeapons), typeof(ComponentSensors)).GetComponent<Agent>();
+        hero.Team = TeamType.Good;
+        hero.WeaponComponent.hand = new GameObject("hand").transform;
+        hero.BlackBoard.ModelData = new RoleAttr { PAttr = new PlayerAttr { heroName = "Hero" } };
+        hero.BlackBoard.GunData = hero.WeaponComponent.CurrentWeapon.WeaponData = GunMgr.Instance.GetEquipWeaponByIndex(0);
+        var level = world.GetComponent<LevelSys>();
+        level.Hero = level.CurOwner = world.GetComponent<Player>().Owner = hero;
+        UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/ProjectileManager"));
+
+        level.StartLevel(1001);
+        BattleMgr.Ins.StartBattle();
+        EngineHost.Run(3);
+        foreach (var enemy in GameZone.Instance.Enemies)
+            Console.WriteLine(enemy.name + " at " + enemy.Position + " sees " + (enemy.BlackBoard.VisibleTarget ? enemy.BlackBoard.VisibleTarget.name : "nobody")
+                + ", SeeEnemy " + enemy.WorldState.GetProperty(PropertyKey.SeeEnemy).GetBool() + ", health " + enemy.BlackBoard.Health);
+        Console.WriteLine("hero SeeEnemy " + hero.WorldState.GetProperty(PropertyKey.SeeEnemy).GetBool());
+        PrintLabels(BattleMgr.Ins.uiBattle.PlayerStatus.gameObject);
+        PrintLabels(BattleMgr.Ins.uiBattle.Weapon_Selection.gameObject);
+
+        // The player holds the trigger: a laser at the first enemy, then, closer, a flame at the second.
+        Shoot(hero, ProjectileType.Laser, GameZone.Instance.Enemies[0]);
+        hero.transform.position = new Vector3(-3, 0, 9);
+        Shoot(hero, ProjectileType.Flame, GameZone.Instance.Enemies[1]);
+        foreach (var e in ZennebexDataAnalyse.Events)
+            Console.WriteLine("analytics " + e.Key + ": " + string.Join(", ", e.Value.Values));
+    }
+
+    static void Shoot(Agent hero, ProjectileType type, Agent enemy) {
+        var muzzle = hero.Position + Vector3.up;
+        var settings = new Projectile.InitSettings { agent = hero, gunData = hero.BlackBoard.GunData, ignoreTransform = hero.transform };
+        hero.BlackBoard.Desires.WeaponTriggerOn = true;
+        ProjectileManager.Instance.SpawnProjectile(type, muzzle, (enemy.Position + Vector3.up - muzzle).normalized, settings);
+        EngineHost.Step();
+        hero.BlackBoard.Desires.WeaponTriggerOn = false;
+        EngineHost.Step();
+        Console.WriteLine(type + " shot: " + enemy.name + " health " + enemy.BlackBoard.Health);
     }
 
     // Every label that shows, by its path in the window.

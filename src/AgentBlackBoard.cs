@@ -54,11 +54,16 @@ public class RoleAttr
     public List<GunData> defaultWeapons = new List<GunData>();
     static readonly Dictionary<int, RoleAttr> roles = new Dictionary<int, RoleAttr>();
 
-    // The model's role, made once and shared: Clone it before changing it.
+    // The model's role from the role table, made once and shared: Clone it before changing it.
     public static RoleAttr Create(int modelId, bool isPlayer)
     {
         RoleAttr role;
-        if (!roles.TryGetValue(modelId, out role)) roles[modelId] = role = new RoleAttr();
+        if (!roles.TryGetValue(modelId, out role))
+        {
+            roles[modelId] = role = new RoleAttr();
+            EnemyAttr attr;
+            if (DataCenter.Instance.RoleDB.TryGetValue(modelId, out attr)) role.EAttr = attr;
+        }
         return role;
     }
 

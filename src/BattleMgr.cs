@@ -1,4 +1,5 @@
-// Stand-in for the battle manager: holds whether the player waits to be reborn in a PvP battle.
+// Stand-in for the battle manager: the battle's start, its HUD and boss, and whether the player waits to be
+// reborn in a PvP battle.
 public class BattleMgr {
     private static BattleMgr m_Ins;
     public static BattleMgr Ins {

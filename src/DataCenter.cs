@@ -16,6 +16,7 @@ public class DataCenter {
     public Dictionary<int, Goods> GoodsDB = Load<Goods>("Goods");
     public Dictionary<int, LevelAttr> LevelAttrDB = Load<LevelAttr>("LevelAttr");
     public Dictionary<int, WeaponConfig> WeaponDB = Load<WeaponConfig>("Weapon");
+    public Dictionary<int, EnemyAttr> RoleDB = Load<EnemyAttr>("Role");
 
     private static Dictionary<int, T> Load<T>(string name) where T : new() {
         var table = new Dictionary<int, T>();

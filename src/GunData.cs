@@ -26,5 +26,5 @@ public class WeaponConfig
     public int weaponType;
     public int id, magazineSize;
     public string weaponName, weaponPic;
-    public float reloadTime, reloadSize, reloadSpeed, diffuseRatio;
+    public float reloadTime, reloadSize, reloadSpeed, diffuseRatio, firePower, fireInterval;
 }

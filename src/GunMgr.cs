@@ -29,6 +29,8 @@ public class GunMgr {
         gun.curAttr.magazineSize = config.magazineSize;
         gun.curAttr.reloadSpeed = config.reloadSpeed;
         gun.curAttr.diffuseRatio = config.diffuseRatio;
+        gun.curAttr.firePower = config.firePower;
+        gun.FireInterval = config.fireInterval;
         gun.AmmoInClip = gun.MaxAmmoInClip = config.magazineSize;
         return gun;
     }

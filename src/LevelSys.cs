@@ -29,11 +29,17 @@ public class LevelSys : MonoBehaviour
 
     public LevelAttr GetCurLevelAttr() { return DataCenter.Instance.LevelAttrDB[CurLevelID]; }
 
-    // An enemy agent of the role at the position, with its weapons, AI and sensors, listed in the game zone.
+    // An enemy agent of the role at the position, with its body's hit zone, weapons, AI and sensors, listed in
+    // the game zone.
     public Agent CreateEnemy(RoleAttr role, Vector3 pos)
     {
-        GameObject go = new GameObject("Enemy");
+        GameObject go = new GameObject(role.EAttr.name ?? "Enemy");
         go.transform.position = pos;
+        GameObject body = new GameObject("Body", typeof(BoxCollider), typeof(HitZone));
+        body.layer = ObjectLayer.HitZone;
+        body.GetComponent<BoxCollider>().size = new Vector3(1, 2, 1);
+        body.transform.SetParent(go.transform, false);
+        body.transform.localPosition = Vector3.up;
         Agent agent = go.AddComponent<AgentHuman>();
         agent.Team = TeamType.Bad;
         agent.BlackBoard.ModelData = role;
@@ -44,8 +50,28 @@ public class LevelSys : MonoBehaviour
         foreach (GunData gun in role.defaultWeapons) weapons.Weapons.Add(new WeaponBase { WeaponData = gun });
         go.AddComponent<ComponentEnemy>();
         agent.SensorsComponent = go.AddComponent<ComponentSensors>();
+        agent.SensorsComponent.Sensor = ComponentSensors.SensorType.EyesAI;
         GameZone.Instance.Enemies.Add(agent);
         return agent;
+    }
+
+    // The level's start: its data from its file, the hero at its birth point and the enemies of its first
+    // flock, whose wave is born; the level's entry is reported.
+    public LevelDataInfo StartLevel(int levelId)
+    {
+        CurLevelID = levelId;
+        LevelDataInfo level = LevelBatchDataCenter.CreateLevelObjectWithFile(GetCurLevelAttr().levelDataName);
+        Hero.Transform.position = level.birth[0].Position;
+        foreach (LevelEnemy enemy in level.Flock[0].Enemy)
+        {
+            Agent agent = CreateEnemy((RoleAttr)RoleAttr.Create(enemy.RoleID, false).Clone(), enemy.normalAttr.Position);
+            Utility_GameObject.SetObjectPosion(agent.GameObject, enemy.normalAttr.Position, enemy.normalAttr.Rotate, enemy.normalAttr.Scale);
+            agent.BlackBoard.Desires.Rotation = agent.Transform.rotation;
+        }
+        DataStatistics.recordTime = Time.time;
+        DataStatistics.StatisticsChapterState(ChapterState.Enter, levelId);
+        Messenger.Broadcast("MSG_LEVEL_TRIGGER_DONE", 0, 0, 1);
+        return level;
     }
 
     // The hero comes back to life.
