@@ -70,7 +70,6 @@ public static class Program {
         foreach (var enemy in GameZone.Instance.Enemies)
             Console.WriteLine(enemy.name + " at " + enemy.Position + " sees " + (enemy.BlackBoard.VisibleTarget ? enemy.BlackBoard.VisibleTarget.name : "nobody")
                 + ", SeeEnemy " + enemy.WorldState.GetProperty(PropertyKey.SeeEnemy).GetBool() + ", health " + enemy.BlackBoard.Health);
-        Console.WriteLine("hero SeeEnemy " + hero.WorldState.GetProperty(PropertyKey.SeeEnemy).GetBool());
         PrintLabels(BattleMgr.Ins.uiBattle.PlayerStatus.gameObject);
         PrintLabels(BattleMgr.Ins.uiBattle.Weapon_Selection.gameObject);
 
@@ -78,8 +77,6 @@ public static class Program {
         Shoot(hero, ProjectileType.Laser, GameZone.Instance.Enemies[0]);
         hero.transform.position = new Vector3(-3, 0, 9);
         Shoot(hero, ProjectileType.Flame, GameZone.Instance.Enemies[1]);
-        foreach (var e in ZennebexDataAnalyse.Events)
-            Console.WriteLine("analytics " + e.Key + ": " + string.Join(", ", e.Value.Values));
     }
 
     static void Shoot(Agent hero, ProjectileType type, Agent enemy) {

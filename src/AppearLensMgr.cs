@@ -1,5 +1,5 @@
-// Stand-in for the enemy close-up camera: ShowLens holds the target and ends the close-up at once
-// (toFinishCall); FinishLens lets it go. The lens state of each enemy id is kept (0 = not shown yet).
+// Stand-in for the enemy close-up camera: ShowLens ends the close-up at once (toFinishCall); FinishLens has
+// nothing to let go. The lens state of each enemy id is kept (0 = not shown yet).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -8,7 +8,6 @@ public class AppearLensMgr
 {
     public static readonly AppearLensMgr Instance = new AppearLensMgr();
     public static event Action toFinishCall;
-    public GameObject lensTarget;
     private readonly Dictionary<int, int> m_lensStates = new Dictionary<int, int>();
 
     public int GetEeneyLensState(int enemyId)
@@ -24,13 +23,11 @@ public class AppearLensMgr
 
     public void ShowLens(GameObject target, EnemyCloseup closeup)
     {
-        lensTarget = target;
         if (toFinishCall != null)
             toFinishCall();
     }
 
     public void FinishLens()
     {
-        lensTarget = null;
     }
 }

@@ -6,10 +6,23 @@ public class GunData
     public float FireInterval;
     public int WeaponID, Level, AmmoInClip, MaxAmmoInClip;
 
+    // The gun of the weapon table's row: its config, attributes and a full clip.
+    public void Init(int weaponId)
+    {
+        WeaponID = weaponId;
+        WeaponConfig = DataCenter.Instance.WeaponDB[weaponId];
+        curAttr.magazineSize = WeaponConfig.magazineSize;
+        curAttr.reloadSpeed = WeaponConfig.reloadSpeed;
+        curAttr.diffuseRatio = WeaponConfig.diffuseRatio;
+        curAttr.firePower = WeaponConfig.firePower;
+        FireInterval = WeaponConfig.fireInterval;
+        AmmoInClip = MaxAmmoInClip = WeaponConfig.magazineSize;
+    }
+
     // An enemy's gun: the weapon and its level.
     public void EnemyInit(int weaponId, int level)
     {
-        WeaponID = weaponId;
+        Init(weaponId);
         Level = level;
     }
 }

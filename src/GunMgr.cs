@@ -24,14 +24,8 @@ public class GunMgr {
     }
 
     public GunData GetGunById(int weaponId) {
-        WeaponConfig config = DataCenter.Instance.WeaponDB[weaponId];
-        GunData gun = new GunData { WeaponID = weaponId, WeaponConfig = config };
-        gun.curAttr.magazineSize = config.magazineSize;
-        gun.curAttr.reloadSpeed = config.reloadSpeed;
-        gun.curAttr.diffuseRatio = config.diffuseRatio;
-        gun.curAttr.firePower = config.firePower;
-        gun.FireInterval = config.fireInterval;
-        gun.AmmoInClip = gun.MaxAmmoInClip = config.magazineSize;
+        GunData gun = new GunData();
+        gun.Init(weaponId);
         return gun;
     }
 

@@ -1,4 +1,4 @@
-// Plain stand-in for the hall (the lobby): holds the notice waiting to be shown and the main menu.
+// The hall (the lobby): holds the notice waiting to be shown and the main menu.
 public class HallSys {
     private static HallSys instance;
     public static HallSys Instance {

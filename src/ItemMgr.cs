@@ -16,13 +16,9 @@ public class ItemMgr {
         return item != null ? (int)item.Number : 0;
     }
 
-    // The items carried in the current battle (escape mode), by id.
-    public readonly System.Collections.Generic.Dictionary<int, int> battleItems = new System.Collections.Generic.Dictionary<int, int>();
-
+    // The items of this battle's stock: the air-drop items picked up.
     public int GetBattleItemNum(int itemID) {
-        int num;
-        battleItems.TryGetValue(itemID, out num);
-        return num;
+        return BattleDropMgr.Ins.pickupItems.FindAll(id => id == itemID).Count;
     }
 
     public void AddItem(int itemID, int number) {

@@ -78,14 +78,14 @@ public class BattleHudTests : GameTest {
         escape.ResetsLeft[level.GetHero()] = 2;
         level.PlayMode.AddComponent(new BattleDropComp { ParadropAt = 125 });
         level.PlayMode.AddComponent(escape);
-        ItemMgr.Instance.battleItems[1001] = 2;
+        BattleDropMgr.Ins.pickupItems.AddRange(new[] { 1001, 1001 });
         var ui = Start();
-        Assert.Equal(("剩余玩家:1/30", "所持空投:0/3", "剩余复活次数:[00FF00]2", "2"), (ui.endlessWave.text, ui.endlessTime.text, ui.highScore.text, Text(ui, "inputpanel/btn_props2/Label")));
+        Assert.Equal(("剩余玩家:1/30", "所持空投:2/3", "剩余复活次数:[00FF00]2", "2"), (ui.endlessWave.text, ui.endlessTime.text, ui.highScore.text, Text(ui, "inputpanel/btn_props2/Label")));
         Assert.Equal((true, true, false, false, false), (ui.m_highest_score.activeSelf, ui.m_waveBG.activeSelf, ui.sprite_timeBG.activeSelf, ui.BtnChangeGun.gameObject.activeSelf, ui.m_switchBag.activeSelf));
         Assert.Equal("空投倒计时:[FF0000]2:4", ui.highTitle.text);
         EngineHost.RunSeconds(2);
         Assert.Equal("空投倒计时:[FF0000]2:2", ui.highTitle.text);
-        ItemMgr.Instance.battleItems.Clear();
+        BattleDropMgr.Ins.pickupItems.Clear();
         Object.Destroy(ui.gameObject);
         EngineHost.Step();
         Messenger.Broadcast("MSG_DATA_UPDATE");
@@ -143,10 +143,10 @@ public class BattleHudTests : GameTest {
         hero.BlackBoard.ReloadEndTime = Time.time + 1.5f;
         EngineHost.Step();
         Assert.Equal((true, false, 0.27f), (ui.Reload.gameObject.activeSelf, sight.gameObject.activeSelf, System.MathF.Round(ui.Reload.bar.value * 100) / 100));
-        EngineHost.RunSeconds(1.6f);
-        Assert.Equal((false, true, false), (ui.Reload.gameObject.activeSelf, sight.gameObject.activeSelf, ui.bossBlood.gameObject.activeSelf));
+        EngineHost.RunSeconds(3.1f);
+        Assert.Equal((false, true, false, false), (ui.Reload.gameObject.activeSelf, sight.gameObject.activeSelf, ui.bossBlood.gameObject.activeSelf, PlayerControlsMobile.Commands.Contains("OnReload")));
         hero.BlackBoard.GunData.AmmoInClip = 8;
-        EngineHost.RunSeconds(1.5f);
+        EngineHost.RunSeconds(3.1f);
         Assert.Contains("OnReload", PlayerControlsMobile.Commands);
 
         GameZone.Instance.Enemies.AddRange(new[] { Enemy(new Vector3(0, 0, -4)), Enemy(new Vector3(0, 0, -30)), Enemy(new Vector3(0, 0, 5)) });

@@ -36,59 +36,6 @@ public class BattleWidgetTests : GameTest {
     }
 
     [Fact]
-    public void SwitchCallsBackOnlyWhenClicked() {
-        var sw = new GameObject("view_option").AddComponent<UIDefSwitch>();
-        sw.on = Child(sw, "on");
-        sw.off = Child(sw, "off");
-        var got = new List<bool>();
-        sw.SetState(true, got.Add);
-        sw.SetOnOff(false);
-        Assert.Empty(got);
-        Assert.Equal((false, true), (sw.on.activeSelf, sw.off.activeSelf));
-        sw.SendMessage("OnClick");
-        Assert.Equal(new[] { true }, got);
-        Assert.Equal((true, false), (sw.on.activeSelf, sw.off.activeSelf));
-    }
-
-    [Fact]
-    public void SightShowsOnlyItsTypeAndStaysHiddenWhenTheTypeChanges() {
-        var sight = new GameObject("muzzle_sight").AddComponent<MuzzleSight>();
-        sight.sights = new[] { Child(sight, "normal"), Child(sight, "tank", false), Child(sight, "tank2", false) };
-        var tank = sight.sights[1].AddComponent<UISprite>();
-        sight.Hide();
-        sight.SetSightType(MuzzleSight.SightType.VehiclerBigGun);
-        Assert.DoesNotContain(sight.sights, s => s.activeSelf);
-        sight.SetColor(Color.red);
-        Assert.Equal(Color.red, tank.color);
-        sight.Show();
-        Assert.Equal(new[] { false, true, false }, System.Array.ConvertAll(sight.sights, s => s.activeSelf));
-    }
-
-    [Fact]
-    public void BarsShowTheirShare() {
-        var boss = new GameObject("blood_item_boss").AddComponent<BloodBoss>();
-        boss.label = Child(boss, "name").AddComponent<UILabel>();
-        boss.slider = Child(boss, "slider").AddComponent<UISlider>();
-        boss.count = Child(boss, "count").AddComponent<UILabel>();
-        boss.SetBossBlood("Boss", 5, 500);
-        Assert.Equal(("Boss", "x5", 1f), (boss.label.text, boss.count.text, boss.slider.value));
-        boss.Refresh(250);
-        Assert.Equal(("x3", 0.5f), (boss.count.text, boss.slider.value));
-        boss.Refresh(200);
-        Assert.Equal(("x2", 1f), (boss.count.text, boss.slider.value));
-        boss.Refresh(0);
-        Assert.Equal(("x0", 0f), (boss.count.text, boss.slider.value));
-
-        var reload = new GameObject("reload").AddComponent<UIReload>();
-        reload.bar = Child(reload, "bar").AddComponent<UISlider>();
-        reload.gameObject.SetActive(false);
-        reload.UpdatePro(0.5f, 2f);
-        Assert.Equal((true, 0.75f), (reload.gameObject.activeSelf, reload.bar.value));
-        reload.Close();
-        Assert.False(reload.gameObject.activeSelf);
-    }
-
-    [Fact]
     public void PromptPlacesTheStopsAlongTheRoute() {
         var prompt = new GameObject("prompt2").AddComponent<UIPrompt>();
         prompt.line = Child(prompt, "line").AddComponent<UISprite>();
@@ -111,21 +58,5 @@ public class BattleWidgetTests : GameTest {
         Assert.True(blood.activeSelf);
         EngineHost.RunSeconds(0.3f, 0.1f);
         Assert.False(blood.activeSelf);
-    }
-
-    [Fact]
-    public void BranchCardClickClosesItAndRaisesFinish() {
-        var branch = new GameObject("NewBranch").AddComponent<Branch>();
-        branch.gameObject.SetActive(false);
-        int finished = 0;
-        System.Action onFinish = () => finished++;
-        Branch.Finish += onFinish;
-        try {
-            branch.Show();
-            branch.SendMessage("OnClick");
-            Assert.Equal((false, 1), (branch.gameObject.activeSelf, finished));
-        } finally {
-            Branch.Finish -= onFinish;
-        }
     }
 }

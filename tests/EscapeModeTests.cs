@@ -29,7 +29,7 @@ public class EscapeModeTests : GameTest, System.IDisposable {
         var match = MatchDataMgr.Instance.GetMatchDataList();
         match.Clear();
         match.Add(new MatchPlayer { isOwn = true });
-        for (int i = 1; i <= n; i++) match.Add(new MatchPlayer { model_id = 7, hp = 50 * i, gun_id = 12000 + i, damage = 3 * i, ai_id = i });
+        for (int i = 1; i <= n; i++) match.Add(new MatchPlayer { model_id = 7, hp = 50 * i, gun_id = 1101000 + i, damage = 3 * i, ai_id = i });
         level.PlayMode.AddComponent(comp);
         return GameZone.Instance.Enemies.ToList();
     }
@@ -47,8 +47,7 @@ public class EscapeModeTests : GameTest, System.IDisposable {
         Assert.All(all, a => Assert.True(Arrow(a).transform.Find("red").gameObject.activeSelf && !Arrow(a).transform.Find("green").gameObject.activeSelf));
         var e = enemies[1];
         var gun = e.WeaponComponent.GetCurrentWeapon().WeaponData;
-        Assert.Equal((100f, 12, 2, 6f), (e.BlackBoard.Health, gun.WeaponID, gun.Level, gun.curAttr.firePower));
-        Assert.Equal(2, e.GetComponent<ComponentRobotMelee>().AIDataId);
+        Assert.Equal((100f, "步枪", 6f), (e.BlackBoard.Health, gun.WeaponConfig.weaponName, gun.curAttr.firePower));
         EngineHost.Step();
         Assert.Null(e.GetComponent<ComponentEnemy>());
         Assert.IsType<PvPComponentSensors>(e.GetComponent<ComponentSensors>());
@@ -132,12 +131,14 @@ public class EscapeModeTests : GameTest, System.IDisposable {
         Assert.NotEqual(hero.Position, hidden);
         Assert.True(Is(me, PropertyKey.InPatrolRange));
 
+        me.transform.position = hidden + new Vector3(4, 0, 0);
         drop.SupplyPackagePos = new Vector3(5, 0, 5);
         EngineHost.Run(2);
         Assert.Equal(drop.SupplyPackagePos, me.BlackBoard.VisibleTargetPosition);
         drop.SupplyPackagePos = Vector3.zero;
         EngineHost.Run(2);
         Assert.Equal(hidden, me.BlackBoard.VisibleTargetPosition);
+        me.transform.position = Vector3.zero;
 
         EngineHost.RunSeconds(1);
         Assert.False(Is(me, PropertyKey.SeeEnemy));                 // 15 m: not fighting

@@ -9,8 +9,6 @@ public class EventWindowTests : GameTest {
 
     [Fact]
     public void ExchangeWindowOpensAndAnswersClicks() {
-        var mode = new ActiveSorceExchangeMode();
-        UIActiveMgr.Instance.Register(EnmActiveType.EnmActiveTypeChristmas, mode);
         var mag = EventCenterTests.Open(100);
         ItemMgr.Instance.AddItem(2101, 5);
         mag.AddTaskIntegral(SorceExchangeMag.TaskType.Kill);
@@ -37,13 +35,17 @@ public class EventWindowTests : GameTest {
         Assert.Equal(("x25", "已领取", 2), (w.m_tActiveIntegral.text, w.m_lisIntegralItem[0].m_tState.text, ItemMgr.Instance.GetItemNum(1001)));
 
         Click(w.m_bRules.gameObject);
-        Assert.Equal(("活动规则", "规则"), (UIRuleMgr.Instance.Title, UIRuleMgr.Instance.Content));
+        EngineHost.Step();
+        var rule = Shown<UIRule>();
+        Assert.Equal(("活动规则", "规则"), (rule.lblTitle.text, rule.lblContent.text));
         Click(w.m_bClose.gameObject);
         Assert.True(HallSys.Instance.GetUIMainMenu().m_showEff);
         Assert.False(w.gameObject.activeSelf);
         EngineHost.Step();
         Assert.True(w == null);
 
+        var mode = new ActiveSorceExchangeMode();
+        UIActiveMgr.Instance.Register(EnmActiveType.EnmActiveTypeChristmas, mode);
         mag.ShowUi();
         EngineHost.Step();
         var again = Shown<UISorceExchangeInfo>();

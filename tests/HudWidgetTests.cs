@@ -167,6 +167,7 @@ public class HudWidgetTests : GameTest {
         guns.SetBackpack(0, 1, 1401);
         var ui = BattleScene.Start();
         var weapon = ui.Weapon_Selection;
+        Assert.False(ui.m_switchBag.activeSelf);
         var bullets = BattleScene.Find<UILabel>(ui, "weapon/weaponBG/lbl_bullet");
         var spare = BattleScene.Find<UIBattleSelectGun>(ui, "weapon/container/gun");
         System.Func<string> shown = () => weapon.lblGunName.text + " " + BattleScene.Find<UITexture>(ui, "weapon/weaponBG/weaponSprite").mainTexture.name

@@ -19,6 +19,7 @@ public class StartTests : GameTest {
 
     [Fact]
     public void LevelStartPlacesItsEnemiesFacingTheHero() {
+        DataStatistics.Instance.Init();
         var level = BattleScene.Level(LevelType.Level_Normal_Type);
         GameZone.Instance.Enemies.Clear();
         level.StartLevel(1001);

@@ -20,7 +20,7 @@ public class StorageTests : GameTest {
 
     [Fact]
     public void GunsAndBackpacksReload() {
-        var model = LocalStorageMgr.Instance.GetLocalData<StorageGunModel>(GoodsFactory.Types.TFire_Item);
+        var model = LocalStorageMgr.Instance.GetLocalData<StorageGunModel>(GoodsFactory.Types.TFire_Gun);
         Assert.Equal(new[] { 0, 1 }, model.Backpack.Select(b => (int)b.BackpackId));
         Assert.All(model.Backpack, b => Assert.Equal(1101, (int)b.Backpack.Single(s => s.Id == 0).Value));
         model.AddLocalData(1101, 1, 0, 0);
@@ -32,7 +32,7 @@ public class StorageTests : GameTest {
         model.SetUseBackpack(1);
         model.SetAddisArchive();
         Restart();
-        var loaded = LocalStorageMgr.Instance.GetLocalData<StorageGunModel>(GoodsFactory.Types.TFire_Item);
+        var loaded = LocalStorageMgr.Instance.GetLocalData<StorageGunModel>(GoodsFactory.Types.TFire_Gun);
         Assert.Equal(2, loaded.Datas.Count);
         var upgraded = loaded.Datas[1];
         Assert.Equal((1203, 4, 2, 1, false), ((int)upgraded.WeaponID, (int)upgraded.Level, (int)upgraded.Quality, (int)upgraded.QualityGrade, (bool)upgraded.State));

@@ -9,16 +9,14 @@ namespace CodeStage.AntiCheat.ObscuredTypes {
         public static readonly int Int = new System.Random().Next(1, int.MaxValue);
     }
 
-    public struct ObscuredInt : IEquatable<ObscuredInt>, IComparable<ObscuredInt> {
+    public struct ObscuredInt : IEquatable<ObscuredInt> {
         private int hidden;
         private ObscuredInt(int value) { hidden = value ^ ObscuredKey.Int; }
         private int Value { get { return hidden == 0 ? 0 : hidden ^ ObscuredKey.Int; } }
         public static implicit operator ObscuredInt(int value) { return new ObscuredInt(value); }
         public static implicit operator int(ObscuredInt value) { return value.Value; }
         public static ObscuredInt operator ++(ObscuredInt value) { return value.Value + 1; }
-        public static ObscuredInt operator --(ObscuredInt value) { return value.Value - 1; }
         public bool Equals(ObscuredInt other) { return Value == other.Value; }
-        public int CompareTo(ObscuredInt other) { return Value.CompareTo(other.Value); }
         public override bool Equals(object obj) { return obj is ObscuredInt o && Equals(o); }
         public override int GetHashCode() { return Value.GetHashCode(); }
         public override string ToString() { return Value.ToString(); }

@@ -1,8 +1,6 @@
 // Stand-in for Unity's UnityEngine: PlayerPrefs kept in a plain text file, one "key<TAB>value" line per
-// key, the value led by its type (i, f or s); tabs, line breaks and backslashes are escaped.
-using System;
+// key, the value led by its type (s: string); tabs, line breaks and backslashes are escaped.
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -11,7 +9,7 @@ namespace UnityEngine
 {
     public static class PlayerPrefs
     {
-        static string path = Environment.GetEnvironmentVariable("UNITY_PLAYERPREFS") ?? "playerprefs.txt";
+        static string path = "playerprefs.txt";
         static Dictionary<string, string> values;
 
         // Setting it drops the cache; the next call reads the new file.
@@ -45,15 +43,9 @@ namespace UnityEngine
         static void Put(string key, string value) { V[key] = value; Save(); }
         static string Get(string key, char type) => V.TryGetValue(key, out var v) && v[0] == type ? v.Substring(1) : null;
 
-        public static void SetInt(string key, int value) => Put(key, "i" + value.ToString(CultureInfo.InvariantCulture));
-        public static void SetFloat(string key, float value) => Put(key, "f" + value.ToString("R", CultureInfo.InvariantCulture));
         public static void SetString(string key, string value) => Put(key, "s" + value);
-        public static int GetInt(string key, int defaultValue = 0) => Get(key, 'i') is string s ? int.Parse(s, CultureInfo.InvariantCulture) : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => Get(key, 'f') is string s ? float.Parse(s, CultureInfo.InvariantCulture) : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Get(key, 's') ?? defaultValue;
         public static bool HasKey(string key) => V.ContainsKey(key);
-        public static void DeleteKey(string key) { V.Remove(key); Save(); }
-        public static void DeleteAll() { V.Clear(); Save(); }
 
         public static void Save()
         {
