@@ -57,13 +57,9 @@ public class LevelFlock {
     public LevelEnemy[] Enemy;
 }
 
+// A flock in the field holds its enemies as a level flock does.
 [Serializable]
-public class FeildFlock {
-    [Omit]
-    public int EnemyCount;
-    [StaticCaption("怪物")][FixedArray]
-    [XmlElement]
-    public LevelEnemy[] Enemy;
+public class FeildFlock : LevelFlock {
 }
 
 [Serializable]
