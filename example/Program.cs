@@ -72,6 +72,7 @@ public static class Program {
                 + ", SeeEnemy " + enemy.WorldState.GetProperty(PropertyKey.SeeEnemy).GetBool() + ", health " + enemy.BlackBoard.Health);
         PrintLabels(BattleMgr.Ins.uiBattle.PlayerStatus.gameObject);
         PrintLabels(BattleMgr.Ins.uiBattle.Weapon_Selection.gameObject);
+        PrintLabels(BattleMgr.Ins.uiBattle.transform.Find("NormalEffect/direct").gameObject);
 
         // The player holds the trigger: a laser at the first enemy, then, closer, a flame at the second.
         Shoot(hero, ProjectileType.Laser, GameZone.Instance.Enemies[0]);

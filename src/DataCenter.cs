@@ -30,7 +30,7 @@ public class DataCenter {
             T row = new T();
             for (int j = 0; j < fields.Length; j++) {
                 var field = typeof(T).GetField(fields[j]);
-                field.SetValue(row, Convert.ChangeType(values[j], field.FieldType, CultureInfo.InvariantCulture));
+                field.SetValue(row, field.FieldType.IsEnum ? Enum.Parse(field.FieldType, values[j]) : Convert.ChangeType(values[j], field.FieldType, CultureInfo.InvariantCulture));
             }
             table[int.Parse(values[0])] = row;
         }
@@ -55,4 +55,7 @@ public class LevelAttr {
     public int id_sta;
     public string levelDataName;
     public string levelTrigger, triggerID;
+    // The victory condition (a VictoryConditionType name, empty: none) with its comma-separated parameters.
+    public string victory, victoryParam;
+    public LevelType levelType;
 }

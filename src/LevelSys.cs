@@ -55,14 +55,37 @@ public class LevelSys : MonoBehaviour
         return agent;
     }
 
-    // The level's start: its data from its file, the hero at its birth point and the enemies of its first
-    // flock, whose wave is born; the level's entry is reported.
+    // The level's start: its type from its row, its data from its file, the hero at its birth point, its switch
+    // points, its victory condition, and the enemies of its first flock, whose wave is born (in an escape level the
+    // match's players instead, at its spare points); the level's entry is reported.
     public LevelDataInfo StartLevel(int levelId)
     {
         CurLevelID = levelId;
-        LevelDataInfo level = LevelBatchDataCenter.CreateLevelObjectWithFile(GetCurLevelAttr().levelDataName);
+        LevelAttr attr = GetCurLevelAttr();
+        LevelType = attr.levelType;
+        LevelDataInfo level = LevelBatchDataCenter.CreateLevelObjectWithFile(attr.levelDataName);
         Hero.Transform.position = level.birth[0].Position;
-        foreach (LevelEnemy enemy in level.Flock[0].Enemy)
+        foreach (LevelSceneSwitch levelSwitch in level.SceneSwitchs)
+        {
+            GameObject go = new GameObject("Switch" + levelSwitch.switchID);
+            go.SetActive(false);
+            go.transform.position = levelSwitch.normalAttr.Position;
+            go.AddComponent<BaseSwitch>().switchID = levelSwitch.switchID;
+            go.SetActive(true);
+        }
+        if (!string.IsNullOrEmpty(attr.victory))
+        {
+            VictoryCondition condition = new VictoryCondition { id = (VictoryConditionType)System.Enum.Parse(typeof(VictoryConditionType), attr.victory), param = attr.victoryParam.Split(',') };
+            PlayMode.AddComponent(new CustomVictoryComp { curCondition = condition });
+        }
+        if (LevelType == LevelType.Level_Escape_Type)
+        {
+            // The first air drop lands two minutes in.
+            PlayMode.AddComponent(new BattleDropComp { ParadropAt = Time.time + 120 });
+            PlayMode.AddComponent(new EscapeComp());
+            PlayMode.AddComponent(new EscapeEnemyComp());
+        }
+        else foreach (LevelEnemy enemy in level.Flock[0].Enemy)
         {
             Agent agent = CreateEnemy((RoleAttr)RoleAttr.Create(enemy.RoleID, false).Clone(), enemy.normalAttr.Position);
             Utility_GameObject.SetObjectPosion(agent.GameObject, enemy.normalAttr.Position, enemy.normalAttr.Rotate, enemy.normalAttr.Scale);

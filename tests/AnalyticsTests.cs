@@ -108,7 +108,7 @@ public class AnalyticsTests : GameTest {
         Assert.Equal("activity_button:sign,0", Last());
         Unlock("5");
         DataStatistics.StatisticsGun("AK");
-        Assert.Equal("gun:AK,None,1002", Last());
+        Assert.Equal("gun:AK,None,1003", Last());
         Unlock("1");
         DataStatistics.StatisticsActivityButton("sign");
         Assert.Equal("activity_button:sign,1001", Last());

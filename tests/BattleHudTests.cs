@@ -71,59 +71,6 @@ public class BattleHudTests : GameTest {
     }
 
     [Fact]
-    public void EscapeShowsItsCountsAndTicksItsTimerUntilDestroyed() {
-        var level = Level(LevelType.Level_Escape_Type);
-        var escape = new EscapeComp();
-        escape.AddAgent(level.GetHero());
-        escape.ResetsLeft[level.GetHero()] = 2;
-        level.PlayMode.AddComponent(new BattleDropComp { ParadropAt = 125 });
-        level.PlayMode.AddComponent(escape);
-        BattleDropMgr.Ins.pickupItems.AddRange(new[] { 1001, 1001 });
-        var ui = Start();
-        Assert.Equal(("剩余玩家:1/30", "所持空投:2/3", "剩余复活次数:[00FF00]2", "2"), (ui.endlessWave.text, ui.endlessTime.text, ui.highScore.text, Text(ui, "inputpanel/btn_props2/Label")));
-        Assert.Equal((true, true, false, false, false), (ui.m_highest_score.activeSelf, ui.m_waveBG.activeSelf, ui.sprite_timeBG.activeSelf, ui.BtnChangeGun.gameObject.activeSelf, ui.m_switchBag.activeSelf));
-        Assert.Equal("空投倒计时:[FF0000]2:4", ui.highTitle.text);
-        EngineHost.RunSeconds(2);
-        Assert.Equal("空投倒计时:[FF0000]2:2", ui.highTitle.text);
-        BattleDropMgr.Ins.pickupItems.Clear();
-        Object.Destroy(ui.gameObject);
-        EngineHost.Step();
-        Messenger.Broadcast("MSG_DATA_UPDATE");
-        EngineHost.RunSeconds(2);
-        Assert.Equal(("空投倒计时:[FF0000]2:2", "2"), (ui.highTitle.text, Text(ui, "inputpanel/btn_props2/Label")));
-    }
-
-    [Fact]
-    public void TargetArrowPointsAtTheFirstUnfinishedSwitch() {
-        var level = Level(LevelType.Level_Normal_Type);
-        var victory = new CustomVictoryComp { curCondition = new VictoryCondition { id = VictoryConditionType.KillEnemyNumber, param = new[] { "5" } } };
-        level.PlayMode.AddComponent(victory);
-        var switches = new List<BaseSwitch>();
-        foreach (var z in new[] { 10, -20 }) {
-            var go = new GameObject("switch");
-            go.SetActive(false);
-            go.transform.position = new Vector3(0, 0, z);
-            switches.Add(go.AddComponent<BaseSwitch>());
-            switches.Last().switchID = switches.Count;
-            go.SetActive(true);
-        }
-        var ui = Start();
-        var direct = Obj(ui, "NormalEffect/direct");
-        Assert.Equal(("5", false), (Text(ui, "WinConditionPanel/KillNumber/Label"), direct.activeSelf));
-
-        victory.curCondition = new VictoryCondition { id = VictoryConditionType.TriggerFinish };
-        Messenger.Broadcast("MSG_BATTLEUI_INITED");
-        EngineHost.Step();
-        Assert.Equal(("占领据点", "10m", 0f), (ui.lblLevelTarget.text, Text(ui, "NormalEffect/direct/Label"), System.MathF.Round(direct.transform.eulerAngles.z)));
-        switches[0].finished = true;
-        EngineHost.Step();
-        Assert.Equal(("20m", true, 180f), (Text(ui, "NormalEffect/direct/Label"), direct.activeSelf, System.MathF.Round(direct.transform.eulerAngles.z)));
-        switches[1].finished = true;
-        EngineHost.Step();
-        Assert.False(direct.activeSelf);
-    }
-
-    [Fact]
     public void EnemiesGetTheirBarsSightColourAndSkulls() {
         var hero = Level(LevelType.Level_Normal_Type).GetHero();
         var ui = Start();

@@ -9,28 +9,27 @@ public class EscapeModeTests : GameTest, System.IDisposable {
     static readonly Vector3[] Points = { new Vector3(-20, 0, 20), new Vector3(20, 0, 20), new Vector3(20, 0, -20), new Vector3(-20, 0, -20) };
     readonly LevelSys level;
     readonly Agent hero;
-    readonly EscapeComp escape = new EscapeComp();
-    readonly BattleDropComp drop = new BattleDropComp();
-    readonly EscapeEnemyComp comp = new EscapeEnemyComp();
+    EscapeComp escape;
+    BattleDropComp drop;
+    EscapeEnemyComp comp;
 
     public EscapeModeTests() {
-        level = new GameObject("Battle", typeof(GameZone), typeof(LevelSys), typeof(Player), typeof(Timer)).GetComponent<LevelSys>();
-        level.LevelType = LevelType.Level_Escape_Type;
-        level.CurLevelID = 1001;
-        hero = level.Hero = level.GetComponent<Player>().Owner = new GameObject("Hero").AddComponent<AgentHuman>();
-        level.PlayMode.AddComponent(drop);
-        level.PlayMode.AddComponent(escape);
+        level = BattleScene.Level(LevelType.Level_Normal_Type);
+        hero = level.GetHero();
     }
 
-    public void Dispose() => comp.Uninitialize();
+    public void Dispose() => comp?.Uninitialize();
 
-    // A match of the own player and n others (hp 50 i, weapon 12 level i, damage 3 i, AI i).
+    // Escape level 1003 started with a match of the own player and n others (hp 50 i, weapon 12 level i, damage 3 i, AI i).
     List<Agent> Begin(int n) {
         var match = MatchDataMgr.Instance.GetMatchDataList();
         match.Clear();
         match.Add(new MatchPlayer { isOwn = true });
         for (int i = 1; i <= n; i++) match.Add(new MatchPlayer { model_id = 7, hp = 50 * i, gun_id = 1101000 + i, damage = 3 * i, ai_id = i });
-        level.PlayMode.AddComponent(comp);
+        level.StartLevel(1003);
+        escape = level.PlayMode.GetComponent<EscapeComp>(ModeComponentType.COMP_ESCAPE);
+        drop = level.PlayMode.GetComponent<BattleDropComp>(ModeComponentType.COMP_BATTLEFIELD_DROP);
+        comp = level.PlayMode.GetComponent<EscapeEnemyComp>(ModeComponentType.COMP_ESCAPE_ENEMY);
         return GameZone.Instance.Enemies.ToList();
     }
 
@@ -73,6 +72,26 @@ public class EscapeModeTests : GameTest, System.IDisposable {
         EngineHost.RunSeconds(5.1f);
         Assert.True(hero.IsAlive && Arrow(hero).activeSelf);
         Assert.False(BattleMgr.Ins.WaitingReborn);
+    }
+
+    // Issue 14: the escape level's start, and the HUD's escape panel.
+    [Fact]
+    public void EscapePanelShowsItsCountsAndTicksItsTimerUntilDestroyed() {
+        Begin(3);
+        BattleDropMgr.Ins.pickupItems.AddRange(new[] { 1001, 1001 });
+        var ui = BattleScene.Start();
+        Assert.Equal(LevelType.Level_Escape_Type, level.GetLevelType());
+        Assert.Equal(("剩余玩家:4/30", "所持空投:2/3", "剩余复活次数:[00FF00]3", "2"), (ui.endlessWave.text, ui.endlessTime.text, ui.highScore.text, BattleScene.Text(ui, "inputpanel/btn_props2/Label")));
+        Assert.Equal((true, true, false, false, false), (ui.m_highest_score.activeSelf, ui.m_waveBG.activeSelf, ui.sprite_timeBG.activeSelf, ui.BtnChangeGun.gameObject.activeSelf, ui.m_switchBag.activeSelf));
+        Assert.Equal("空投倒计时:[FF0000]1:59", ui.highTitle.text);
+        EngineHost.RunSeconds(2);
+        Assert.Equal("空投倒计时:[FF0000]1:57", ui.highTitle.text);
+        BattleDropMgr.Ins.pickupItems.Clear();
+        Object.Destroy(ui.gameObject);
+        EngineHost.Step();
+        Messenger.Broadcast("MSG_DATA_UPDATE");
+        EngineHost.RunSeconds(2);
+        Assert.Equal(("空投倒计时:[FF0000]1:57", "2"), (ui.highTitle.text, BattleScene.Text(ui, "inputpanel/btn_props2/Label")));
     }
 
     [Fact]

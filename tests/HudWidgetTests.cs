@@ -200,6 +200,7 @@ public class HudWidgetTests : GameTest {
 /// looking along z, the UI camera, and the hero holding gun 1101.</summary>
 static class BattleScene {
     public static LevelSys Level(LevelType type) {
+        DataStatistics.Instance.Init();
         var world = new GameObject("Battle", typeof(Camera), typeof(GameCamera), typeof(GameZone), typeof(LevelSys), typeof(Player), typeof(Timer));
         world.tag = "MainCamera";
         new GameObject("UI Camera", typeof(Camera), typeof(UICamera));

@@ -19,12 +19,33 @@ public class StartTests : GameTest {
 
     [Fact]
     public void LevelStartPlacesItsEnemiesFacingTheHero() {
-        DataStatistics.Instance.Init();
         var level = BattleScene.Level(LevelType.Level_Normal_Type);
         GameZone.Instance.Enemies.Clear();
         level.StartLevel(1001);
         EngineHost.Run(2);
         Assert.Equal(new[] { 100f, 80f }, GameZone.Instance.Enemies.ConvertAll(e => e.BlackBoard.Health));
         Assert.All(GameZone.Instance.Enemies, e => Assert.Same(level.GetHero(), e.BlackBoard.VisibleTarget));
+    }
+
+    // Issue 14: level 1001's switch points and TriggerFinish condition lead the HUD's arrow.
+    [Fact]
+    public void LevelStartLeadsTheArrowThroughItsSwitches() {
+        var level = BattleScene.Level(LevelType.Level_Boss_type);
+        level.StartLevel(1001);
+        var ui = BattleScene.Start();
+        var direct = BattleScene.Obj(ui, "NormalEffect/direct");
+        System.Func<string> arrow = () => direct.activeSelf + " " + BattleScene.Text(ui, "NormalEffect/direct/Label") + " " + System.MathF.Round(direct.transform.eulerAngles.z);
+        Assert.Equal((LevelType.Level_Normal_Type, "占领据点", "True 30m 0"), (level.GetLevelType(), ui.lblLevelTarget.text, arrow()));
+        LevelSwitchMgr.Instance.GetLevelSwitchByID(1).finished = true;
+        EngineHost.Step();
+        Assert.Equal("True 42m 315", arrow());
+        LevelSwitchMgr.Instance.GetLevelSwitchByID(2).finished = true;
+        EngineHost.Step();
+        Assert.False(direct.activeSelf);
+
+        var victory = level.GetPlayMode().GetComponent<CustomVictoryComp>(ModeComponentType.COMP_VICTORY);
+        victory.curCondition = new VictoryCondition { id = VictoryConditionType.KillEnemyNumber, param = new[] { "5" } };
+        Messenger.Broadcast("MSG_BATTLEUI_INITED");
+        Assert.Equal(("5", false), (BattleScene.Text(ui, "WinConditionPanel/KillNumber/Label"), direct.activeSelf));
     }
 }
