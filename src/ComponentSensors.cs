@@ -25,7 +25,6 @@ public class ComponentSensors : MonoBehaviour
 
     void Update()
     {
-        sensor.Reset();
         sensor.Update();
     }
 

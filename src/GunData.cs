@@ -15,6 +15,7 @@ public class GunData
         curAttr.reloadSpeed = WeaponConfig.reloadSpeed;
         curAttr.diffuseRatio = WeaponConfig.diffuseRatio;
         curAttr.firePower = WeaponConfig.firePower;
+        curAttr.shootingRange = WeaponConfig.shootingRange;
         FireInterval = WeaponConfig.fireInterval;
         AmmoInClip = MaxAmmoInClip = WeaponConfig.magazineSize;
     }
@@ -39,5 +40,5 @@ public class WeaponConfig
     public int weaponType;
     public int id, magazineSize;
     public string weaponName, weaponPic;
-    public float reloadTime, reloadSize, reloadSpeed, diffuseRatio, firePower, fireInterval;
+    public float reloadTime, reloadSize, reloadSpeed, diffuseRatio, firePower, fireInterval, shootingRange;
 }

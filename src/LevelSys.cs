@@ -12,6 +12,19 @@ public class LevelSys : MonoBehaviour
     void Awake()
     {
         Instance = this;
+        Messenger.AddListener<Agent, AgentActionDeath>("MSG_ENEMY_DEATH", OnEnemyDeath);
+    }
+
+    void OnDestroy()
+    {
+        Messenger.RemoveListener<Agent, AgentActionDeath>("MSG_ENEMY_DEATH", OnEnemyDeath);
+    }
+
+    // An enemy killed by the hero counts toward the points-exchange event's kill task (none without the event center).
+    void OnEnemyDeath(Agent agent, AgentActionDeath death)
+    {
+        if (death.Attacker == Hero && OperateCenter.Instance != null)
+            SorceExchangeMag.Ins.AddTaskIntegral(SorceExchangeMag.TaskType.Kill);
     }
 
     public LevelType GetLevelType() { return LevelType; }
@@ -97,10 +110,11 @@ public class LevelSys : MonoBehaviour
         return level;
     }
 
-    // The hero comes back to life.
+    // The hero comes back to life, which is announced.
     public void Realive()
     {
         Hero.Realive();
+        Messenger.Broadcast<Agent>("MSG_PLAYER_REALIVE", Hero);
     }
 
     // Whether grenades and cures may be used, and the living agents of the zone.

@@ -1,5 +1,5 @@
-// Stand-in for the hero's touch controls: each command is recorded in Commands (no hero is driven);
-// Fire calls its callback once the shot is recorded.
+// Stand-in for the hero's touch controls: each command is recorded in Commands (no hero is driven, but a
+// weapon change puts the gun in the hero's hands); Fire calls its callback once the shot is recorded.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -31,6 +31,8 @@ public class PlayerControlsMobile
     public static void OnChangeWeapon(GunData gun)
     {
         Commands.Add("OnChangeWeapon " + gun.WeaponID);
+        Agent hero = LevelSys.Instance.GetHero();
+        hero.BlackBoard.GunData = hero.WeaponComponent.CurrentWeapon.WeaponData = gun;
     }
 
     public static void Fire(Action onFired)

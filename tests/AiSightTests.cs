@@ -76,10 +76,11 @@ public class AiSightTests : GameTest {
     }
 
     [Fact]
-    public void AiEyesBehindAWallSeeOnceThenLose_AndAStoppedAgentWaits() {
+    public void AiEyesBehindAWallSeeOnceThenLose_AndAStoppedAgentWaitsKeepingItsFlags() {
         var me = NewAgent(0, 0, TeamType.Bad, Sensor.EyesAI);
         level.GetComponent<Player>().Owner = NewAgent(0, 10, TeamType.Good);
-        new GameObject("Wall", typeof(BoxCollider)).transform.position = new Vector3(0, 0, 5);
+        var wall = new GameObject("Wall", typeof(BoxCollider)).transform;
+        wall.position = new Vector3(0, 0, 5);
         EngineHost.Step();
         Assert.True(Is(me, PropertyKey.SeeEnemy));
         EngineHost.Step();
@@ -87,10 +88,12 @@ public class AiSightTests : GameTest {
         Assert.NotNull(me.Memory.GetFact(EventTypes.EnemyLost));
         Assert.Null(me.Memory.GetFact(EventTypes.EnemySee));
 
+        wall.position = new Vector3(50, 0, 5);
+        EngineHost.Step();
         me.WorldState.SetProperty(PropertyKey.Wait, false);
         me.BlackBoard.Stop = true;
         EngineHost.Step();
-        Assert.True(Is(me, PropertyKey.Wait));
+        Assert.True(Is(me, PropertyKey.Wait) && Is(me, PropertyKey.SeeEnemy));   // a stopped agent keeps its flags
     }
 
     [Fact]

@@ -74,10 +74,10 @@ public class EscapeModeTests : GameTest, System.IDisposable {
         Assert.False(BattleMgr.Ins.WaitingReborn);
     }
 
-    // Issue 14: the escape level's start, and the HUD's escape panel.
+    // Issue 14: the escape level's start, and the HUD's escape panel; issue 15: the revived player's HP bar.
     [Fact]
     public void EscapePanelShowsItsCountsAndTicksItsTimerUntilDestroyed() {
-        Begin(3);
+        var enemies = Begin(3);
         BattleDropMgr.Ins.pickupItems.AddRange(new[] { 1001, 1001 });
         var ui = BattleScene.Start();
         Assert.Equal(LevelType.Level_Escape_Type, level.GetLevelType());
@@ -86,12 +86,17 @@ public class EscapeModeTests : GameTest, System.IDisposable {
         Assert.Equal("空投倒计时:[FF0000]1:59", ui.highTitle.text);
         EngineHost.RunSeconds(2);
         Assert.Equal("空投倒计时:[FF0000]1:57", ui.highTitle.text);
+        var hp = BattleScene.Find<UILabel>(ui, "player_status/slider_HP/label_HP");
+        hero.TakeDamage(enemies[0], 500);
+        Assert.Equal("0", hp.text);
+        EngineHost.RunSeconds(5.1f);
+        Assert.Equal("100", hp.text);                                // the revive is announced
         BattleDropMgr.Ins.pickupItems.Clear();
         Object.Destroy(ui.gameObject);
         EngineHost.Step();
         Messenger.Broadcast("MSG_DATA_UPDATE");
         EngineHost.RunSeconds(2);
-        Assert.Equal(("空投倒计时:[FF0000]1:57", "2"), (ui.highTitle.text, BattleScene.Text(ui, "inputpanel/btn_props2/Label")));
+        Assert.Equal(("空投倒计时:[FF0000]1:52", "2"), (ui.highTitle.text, BattleScene.Text(ui, "inputpanel/btn_props2/Label")));
     }
 
     [Fact]

@@ -41,6 +41,17 @@ public class EventCenterTests : GameTest {
 
     // A running Christmas event on the server: kill and unlock tasks; an item and a phone for points.
     public static SorceExchangeMag Open(int id) {
+        var info = Serve(id);
+        Center(Active(id, EnmActiveType.EnmActiveTypeChristmas));
+        var mag = SorceExchangeMag.Ins;
+        mag.init();
+        Assert.True(mag.IsOpen());
+        HH.SendMsg(CSCmdType.CS_GET_ACTIVE_INFO_REQ, new CSGetActiveInfoReq { active_type = info.active_type }, m => mag.OnNetInfo(m.Body<CSGetActiveInfoRes>()));
+        return mag;
+    }
+
+    // The server's details of that event.
+    public static CSGetActiveInfoRes Serve(int id) {
         var info = new CSGetActiveInfoRes { active_type = (int)EnmActiveType.EnmActiveTypeChristmas,
             timed_challenge_info = new TimedChallengeActiveInfo { active_id = id }, colle_active_info = new CollectActiveInfo { active_id = id } };
         info.timed_challenge_info.timed_challenge_reward_list.Add(new TimedChallengeRewardInfo { challenge_id = 1, challenge_type = (int)SorceExchangeMag.TaskType.Kill,
@@ -50,12 +61,7 @@ public class EventCenterTests : GameTest {
         info.colle_active_info.exchange_info.Add(Exchange(0, 30, Item(1001, 2)));
         info.colle_active_info.exchange_info.Add(Exchange(1, 40, Item(3001, 1, GoodsFactory.Types.TFire_TrueItem), 1));
         GameServer.SetActive(info);
-        Center(Active(id, EnmActiveType.EnmActiveTypeChristmas));
-        var mag = SorceExchangeMag.Ins;
-        mag.init();
-        Assert.True(mag.IsOpen());
-        HH.SendMsg(CSCmdType.CS_GET_ACTIVE_INFO_REQ, new CSGetActiveInfoReq { active_type = info.active_type }, m => mag.OnNetInfo(m.Body<CSGetActiveInfoRes>()));
-        return mag;
+        return info;
     }
 
     [Fact]

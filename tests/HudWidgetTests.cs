@@ -182,7 +182,9 @@ public class HudWidgetTests : GameTest {
         EngineHost.Step();
         BattleScene.Click(ui, "inputpanel/btn_change");
         Assert.Equal(("狙击枪 weapon_1401 5/5 weapon_1101", changes + 1), (shown(), GuideRecordMgr.Instance.changeGunTimes));
-        Assert.Equal("OnChangeWeapon 1401", PlayerControlsMobile.Commands.Last());
+        Assert.Equal(("OnChangeWeapon 1401", 1401, 1401), (PlayerControlsMobile.Commands.Last(), hero.BlackBoard.GunData.WeaponID, hero.WeaponComponent.GetCurrentWeapon().WeaponData.WeaponID));
+        BattleScene.Click(ui, "inputpanel/btn_change");
+        Assert.Equal(("步枪 weapon_1101 30/30 weapon_1401", 1101), (shown(), hero.BlackBoard.GunData.WeaponID));
 
         weapon.RefershRealTimeGunData(GunMgr.Instance.GetGunById(9901));
         Assert.Equal(("机枪塔", false), (weapon.lblGunName.text, bullets.gameObject.activeSelf));

@@ -139,6 +139,17 @@ public class ProjectileTests : GameTest {
     }
 
     [Fact]
+    public void HerosLaserReachesOnlyItsGunsRange() {
+        var shooter = NewAgent(0, 0, TeamType.Good, true);
+        var far = NewAgent(0, 40, TeamType.Bad, true);
+        var smg = new GunData();
+        smg.Init(1201);
+        Projectile laser = null;
+        manager.ForceSpawnProjectile(ProjectileType.Laser, new Vector3(0, 0, -1), Vector3.forward, new Projectile.InitSettings { agent = shooter, gunData = smg, ignoreTransform = shooter.transform }, ref laser);
+        Assert.Equal((30f, 100f), (smg.curAttr.shootingRange, far.BlackBoard.Health));
+    }
+
+    [Fact]
     public void SuicideExplosionHurtsTheOtherTeamAroundOnDeath() {
         var bomber = NewAgent(0, 0, TeamType.Bad);
         bomber.BlackBoard.ModelData = new RoleAttr();

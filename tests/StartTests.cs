@@ -17,6 +17,25 @@ public class StartTests : GameTest {
         OperateCenter.Instance.Dispose();
     }
 
+    // Issue 15: the hall's start loads the running exchange event, so the hero's kills in a battle count toward it.
+    [Fact]
+    public void HerosKillsCountTowardTheExchangeEventTheHallLoaded() {
+        var now = (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        EventCenterTests.Serve(90);
+        GameServer.Center.active_info_list.Clear();
+        GameServer.Center.active_info_list.Add(new CSGetActiveCenterRes.ActiveInfo { id = 90, type = (int)EnmActiveType.EnmActiveTypeChristmas, start_timestamp = now - 10, end_timestamp = now + 100 });
+        SorceExchangeMag.Ins.init();
+        new GameObject("Hall").AddComponent<HallStart>();
+        EngineHost.Run(2);
+        var level = BattleScene.Level(LevelType.Level_Normal_Type);
+        level.StartLevel(1001);
+        foreach (var enemy in GameZone.Instance.Enemies.ToArray()) enemy.TakeDamage(level.GetHero(), 999);
+        SorceExchangeMag.Ins.ShowUi();
+        EngineHost.Step();
+        Assert.Equal("2/2", UIManager.Instance.GetComponentInChildren<UISorceExchangeInfo>().m_lisTaskItem[0].m_tCurProgress.text);
+        OperateCenter.Instance.Dispose();
+    }
+
     [Fact]
     public void LevelStartPlacesItsEnemiesFacingTheHero() {
         var level = BattleScene.Level(LevelType.Level_Normal_Type);
