@@ -16,7 +16,12 @@ public class HallStart : MonoBehaviour {
             // The running points-exchange event's details, as opening its window loads them, so that kills count.
             if (SorceExchangeMag.Ins.IsOpen()) {
                 HH.SendMsg(CSCmdType.CS_GET_ACTIVE_INFO_REQ, new CSGetActiveInfoReq { active_type = (int)SorceExchangeMag.Ins.CurActiveType },
-                    info => SorceExchangeMag.Ins.OnNetInfo(info.Body<CSGetActiveInfoRes>()));
+                    info => {
+                        CSGetActiveInfoRes detail = info.Body<CSGetActiveInfoRes>();
+                        if (detail != null) {
+                            SorceExchangeMag.Ins.OnNetInfo(detail);
+                        }
+                    });
             }
         });
         HH.SendMsg(CSCmdType.CS_GET_NOTICE_REQ, null, msg => {
