@@ -147,6 +147,10 @@ public class ActiveSorceExchangeMode : IActiveMode {
 
     public void RefreshIntegral() {
         m_mgr.UpIntegralData();
+        // A physical prize's reply may come after the window was closed.
+        if (m_window == null) {
+            return;
+        }
         m_window.upIntegral(m_mgr.m_listIntegralInfoData);
         Refresh();
     }

@@ -168,6 +168,10 @@ public class EscapeEnemyComp : ModeCompBase {
                 birthPoints.Add(curLevel.sparePoints[i]);
             }
         }
+        // A level without spare points has its players born at its birth points.
+        if (birthPoints.Count == 0 && curLevel != null && curLevel.birth != null) {
+            birthPoints.AddRange(curLevel.birth);
+        }
     }
 
     private class HiddenInfo
@@ -211,9 +215,13 @@ public class EscapeEnemyComp : ModeCompBase {
 
         NormalAttr curPoint = birthPoints[listy[0].id];
         int index = 1;
-        // Skips points still locked in cacheBirthList. If every point is locked, index runs past
-        // the end of listy and this throws, which the catch in Update logs.
+        // Skips points still locked in cacheBirthList. If every point is locked, the least crowded
+        // point is taken all the same.
         while (cacheBirthList.Contains(curPoint)) {
+            if (index >= listy.Count) {
+                curPoint = birthPoints[listy[0].id];
+                break;
+            }
             curPoint = birthPoints[listy[index].id];
             index++;
         }

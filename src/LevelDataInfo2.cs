@@ -42,8 +42,8 @@ public class LevelEnemy2
     public float patrolRadius = 1.0f;
 
     /// <summary>
-    /// Shallow copy: normalAttr and patrolPoints are shared with the source, and patrolRadius is
-    /// left at its default of 1.0.
+    /// A copy whose normalAttr and patrolPoints are its own, so editing it leaves the source as it
+    /// was.
     /// </summary>
     public LevelEnemy2 Clone()
     {
@@ -51,9 +51,10 @@ public class LevelEnemy2
 
         newEnemy.RoleID = RoleID;
         newEnemy.BirthType = BirthType;
-        newEnemy.normalAttr = normalAttr;
+        newEnemy.normalAttr = normalAttr == null ? null : new NormalAttr { Position = normalAttr.Position, Rotate = normalAttr.Rotate, Scale = normalAttr.Scale };
         newEnemy.patrolPointCount = patrolPointCount;
-        newEnemy.patrolPoints = patrolPoints;
+        newEnemy.patrolPoints = patrolPoints == null ? null : (Vector3[])patrolPoints.Clone();
+        newEnemy.patrolRadius = patrolRadius;
         
         return newEnemy;
     }

@@ -132,8 +132,9 @@ public class LevelEditDataAttr : MonoBehaviour
                 return "TriggerObject_";
             case EditType.SceneEnemy:
                 return "SceneEnemy_";
-            // SceneFlock maps to the "SceneBlock_" prefix, and SceneBlock itself has no case.
             case EditType.SceneFlock:
+                return "SceneFlock_";
+            case EditType.SceneBlock:
                 return "SceneBlock_";
             case EditType.SceneFlockGroup:
                 return "SceneFlockGroup_";

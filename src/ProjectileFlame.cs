@@ -15,17 +15,17 @@ public class ProjectileFlame : Projectile
         this.Settings = inSettings;
         this.BuffID = inSettings.BuffId;
         this.Owner = inSettings.agent;
-		// Set only on this instance's first init; when the pooled object is reused, the cone keeps
-		// the damage, owner, buff and weapon values from that first gun.
+		// The cone is found on the first init; its damage, owner, buff and weapon follow each
+		// init, so a pooled flame reused by another agent or gun deals that gun's damage.
 		if (cone == null)
 		{
 			cone = GetComponent<ExplosionImpulse>();
-			cone.BaseDamage = inSettings.gunData.curAttr.firePower;
-			cone.Agent = Owner;
-			cone.BuffID = BuffID;
-			cone.WeaponID = WeaponID;
-			cone.WeaponType = inSettings.gunData.WeaponConfig.weaponType;
 		}
+		cone.BaseDamage = inSettings.gunData.curAttr.firePower;
+		cone.Agent = Owner;
+		cone.BuffID = BuffID;
+		cone.WeaponID = WeaponID;
+		cone.WeaponType = inSettings.gunData.WeaponConfig.weaponType;
         
         {
             // ProjectileInit is called again while the trigger is held, so damage is dealt at most

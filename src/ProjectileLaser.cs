@@ -22,11 +22,15 @@ public class ProjectileLaser : Projectile
         this.BuffID = inSettings.BuffId;
         this.Owner = inSettings.agent;
         
-        // Only Good-team agents with a range above 2 override the length. Otherwise the previous
-        // value stays, which is 100 on a fresh instance.
+        // Only Good-team agents with a range above 2 override the length; any other shooter gets
+        // the default 100.
         if (inSettings.gunData.curAttr.shootingRange > 2 && inSettings.agent.Team == TeamType.Good)
         {
             hitLength = (int)inSettings.gunData.curAttr.shootingRange;
+        }
+        else
+        {
+            hitLength = 100;
         }
 
         float getLength = PerformLineHit(pos, dir, (float)hitLength);
@@ -120,6 +124,12 @@ public class ProjectileLaser : Projectile
                     // colliders let the beam pass.
                     distance = hit.distance;
                 }
+            }
+            else if (!hz && !hit.collider.isTrigger)
+            {
+                // A solid collider that is no agent (a wall) stops the beam here.
+                distance = hit.distance;
+                break;
             }
         }
 

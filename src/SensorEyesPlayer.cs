@@ -54,8 +54,8 @@ public class SensorEyesPlayer : SensorBase
 
 				Agent a = l[i];
 
-				// Only living agents friendly to the owner within eye range set SeeEnemy.
-				if (a.IsAlive && a.IsFriend(Owner))
+				// Only living agents hostile to the owner within eye range set SeeEnemy.
+				if (a.IsAlive && !a.IsFriend(Owner))
 				{
 					if ((Owner.Position - a.Position).sqrMagnitude < sqrEyeRange)
 					{

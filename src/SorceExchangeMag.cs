@@ -150,7 +150,7 @@ public class SorceExchangeMag {
     private void InitIntegraData() {
         // Only the first exchange entry is checked for null lists; the loop below also reads
         // element [0] of every entry's cost and goods lists.
-        if (m_IntegraActiveInfo.exchange_info == null || m_IntegraActiveInfo.exchange_info[0].cost_element_list == null || m_IntegraActiveInfo.exchange_info[0].goods_list == null) {
+        if (m_IntegraActiveInfo.exchange_info == null || m_IntegraActiveInfo.exchange_info.Count == 0 || m_IntegraActiveInfo.exchange_info[0].cost_element_list == null || m_IntegraActiveInfo.exchange_info[0].goods_list == null) {
             Debugger.LogError("m_IntegraActiveInfo  NULL! ");
             return;
         }
@@ -371,17 +371,18 @@ public class SorceExchangeMag {
         msg.active_type = (int) CurActiveType;
         msg.active_id = m_ActiveInfo.id;
         msg.reward_id = infodata.m_id;
-        // This indexes exchange_info by the reward id, not by list position, so it assumes the ids
-        // match the positions.
-        for (int j = 0; j < m_IntegraActiveInfo.exchange_info[infodata.m_id].cost_element_list.Count; j++) {
+        // The exchange entry is found by its reward id.
+        tf.CollectActiveInfo.ExchangeInfo exchange = m_IntegraActiveInfo.exchange_info.Find(e => e.id == infodata.m_id);
+        for (int j = 0; j < exchange.cost_element_list.Count; j++) {
             tf.GoodsInfo goodsInfo = new tf.GoodsInfo();
-            goodsInfo.goods_id = m_IntegraActiveInfo.exchange_info[infodata.m_id].cost_element_list[j].goods_id;
-            goodsInfo.goods_type = m_IntegraActiveInfo.exchange_info[infodata.m_id].cost_element_list[j].goods_type;
+            goodsInfo.goods_id = exchange.cost_element_list[j].goods_id;
+            goodsInfo.goods_type = exchange.cost_element_list[j].goods_type;
             // Sends the player's current count of each cost item, not the item's price.
-            goodsInfo.goods_num = ItemMgr.Instance.GetItemNum(m_IntegraActiveInfo.exchange_info[infodata.m_id].cost_element_list[j].goods_id);
+            goodsInfo.goods_num = ItemMgr.Instance.GetItemNum(exchange.cost_element_list[j].goods_id);
             msg.owned_goods_list.Add(goodsInfo);
         }
-        HH.SendMsg(tf.CSCmdType.CS_EXCHANGE_AWARD_REQ, msg, ExchangeAward);
+        // Each reply is handled for the item that it answers.
+        HH.SendMsg(tf.CSCmdType.CS_EXCHANGE_AWARD_REQ, msg, reply => { this.infodata = infodata; ExchangeAward(reply); });
     }
 
     void ExchangeAward(Net.Message msg) {
@@ -402,7 +403,7 @@ public class SorceExchangeMag {
                     m_blackCall();
                 }
             } else {
-                TipMgr.Instance.SetNetTipInfo(resp.RetCode);
+                TipMgr.Instance.SetNetTipInfo(resp != null ? resp.RetCode : -1);
             }
         }
     }

@@ -62,6 +62,8 @@ public class StorageBackpackData {
         BackpackCoun = ObscuredPrefs.GetInt(myKey);
         for (var i = 0; i < BackpackCoun; i++) {
             Create data;
+            // Slots below the count that were never set are skipped.
+            if (!ObscuredPrefs.HasKey(LocalStorageHelper.ArrayToString(key, BackpackId, i))) continue;
             var gununiqueID = ObscuredPrefs.GetInt(LocalStorageHelper.ArrayToString(key, BackpackId, i));
             // Entries already in the list are overwritten in place, so calling this twice does not
             // duplicate slots.
@@ -94,15 +96,15 @@ public class StorageBackpackData {
     /// <param name="location">背包位置</param>
     /// <param name="value">唯一Id</param>
     public void SetValue(int location, ObscuredInt value) {
-        // Only a new location raises the stored count; overwriting an existing slot leaves the
-        // count unchanged.
+        // Only a new location raises the stored count, to one past the highest location, which is
+        // how far Locl reads; overwriting an existing slot leaves the count unchanged.
         if (IsExist(location, out Create data))
             data.Value = value;
         else {
             data.Id = location;
             data.Value = value;
             Backpack.Add(data);
-            BackpackCoun += 1;
+            BackpackCoun = Mathf.Max(BackpackCoun, location + 1);
             ObscuredPrefs.SetInt(myKey, BackpackCoun);
         }
         Save(location);
@@ -221,6 +223,8 @@ public class StorageGunModel : StorageModel {
         curUseBackpack = ObscuredPrefs.GetInt(BackpackUseSaveKey);
         isArchive = ObscuredPrefs.GetBool(BackpackArchive);
         for (int i = 0; i < BackpackSaveCount; i++) {
+            // Ids below the count that no backpack was created with are skipped.
+            if (!ObscuredPrefs.HasKey(LocalStorageHelper.ArrayToString(BackpackSaveKey, i))) continue;
             StorageBackpackData item = new StorageBackpackData();
             item.key = BackpackSaveKey;
             item.BackpackId = i;
@@ -248,6 +252,7 @@ public class StorageGunModel : StorageModel {
         }
         else {
             //创建背包
+            data.BackpackId = BackpackId;
             Creation(data);
             data.SetValue(location, value);
         }
@@ -257,12 +262,13 @@ public class StorageGunModel : StorageModel {
     /// </summary>
     public void Creation(StorageBackpackData data) {
         data.key = BackpackSaveKey;
-        // Ids are handed out in sequence, and the stored count is raised only after Locl has read
-        // any existing slots.
-        data.BackpackId = BackpackSaveCount;
+        // A backpack without an id gets the next one in sequence; the stored count, one past the
+        // highest id, is raised only after Locl has read any existing slots.
+        if (data.BackpackId < 0)
+            data.BackpackId = BackpackSaveCount;
         data.Locl();
         Backpack.Add(data);
-        BackpackSaveCount++;
+        BackpackSaveCount = Mathf.Max(BackpackSaveCount, data.BackpackId + 1);
         ObscuredPrefs.SetInt(BackpackSaveKey, BackpackSaveCount);
     }
     public bool IsExist(int BackpackId, out StorageBackpackData backpack) {

@@ -343,8 +343,8 @@ public class UIBattle : UIBase
         m_switchBag = UIHelper.ChildObj(transform, "inputpanel/SwitchBag");
         m_bag2 = UIHelper.ChildObj(transform, "inputpanel/SwitchBag/1");
         m_bag1 = UIHelper.ChildObj(transform, "inputpanel/SwitchBag/0");
-        // Collects only buttons that are active when Awake runs. UIfresh hides and restores
-        // exactly this set.
+        // Collects only buttons that are active when Awake runs. UIfresh hides those of this set
+        // still shown and restores exactly those.
         for (int i = 0; i < objInputWidget.transform.childCount; i++)
         {
             if (objInputWidget.transform.GetChild(i).gameObject.activeSelf && objInputWidget.transform.GetChild(i).GetComponent<UIButton>())
@@ -481,6 +481,12 @@ public class UIBattle : UIBase
         AppearLensMgr.toFinishCall -= branch.Show;
         Branch.Finish -= OnBranchFinish;
         earlyWarnings.Clear();
+        // The danger fade is kept alive for restarts, so it is killed with the panel.
+        if (tweener != null)
+        {
+            tweener.Kill();
+            tweener = null;
+        }
         // The escape timer re-arms every second, so it is removed here, or it would call into a
         // destroyed panel.
         if (upEscapeTime != null && Timer.Instance != null)
@@ -508,6 +514,9 @@ public class UIBattle : UIBase
         //该攻击的角色没有模型时返回
         if (m_BlackBoard.DangerousEnemy != null && m_BlackBoard.DangerousEnemy.BlackBoard.ModelData == null)
         {
+            // The bar is skipped, but the reload still updates.
+            UpdateReloading();
+            Weapon_Selection.CanChange = m_BlackBoard.Owner.WeaponComponent.CanChangeWeapon();
             return;
         }
         // Bosses (boss == 1) get the dedicated boss bar in FixedUpdate instead of the floating bar
@@ -908,13 +917,17 @@ public class UIBattle : UIBase
 		// every data update for the same type.
 		if(m_LastWeaponType != m_CurWeaponType)
 		{
+			// A sniper or launcher forced the cvar off, so the choice is read only when leaving
+			// another type.
+			bool fromForcedOff = m_LastWeaponType == 4 || m_LastWeaponType == 99;
 			m_AutoMagazineCd = m_BlackBoard.GunData.WeaponConfig.reloadTime;
 			m_AutoAmmoInClip = (int)m_BlackBoard.GunData.curAttr.magazineSize * m_BlackBoard.GunData.WeaponConfig.reloadSize;
 			m_LastWeaponType = m_CurWeaponType;
             //狙击枪
             if (m_CurWeaponType == 4)
             {
-                m_AutomaticAttack = CVar.GetSafeCvar("EnableAutoFire", true).Boolean;
+                if (!fromForcedOff)
+                    m_AutomaticAttack = CVar.GetSafeCvar("EnableAutoFire", true).Boolean;
                 // Types 4 and 99 always show the fire button and hide the auto-fire switch, and
                 // they write false to the EnableAutoFire cvar. m_AutomaticAttack still keeps the
                 // cvar's earlier value, for use when another weapon type is selected.
@@ -923,7 +936,8 @@ public class UIBattle : UIBase
             //发射器
             else if (m_CurWeaponType == 99)
             {
-	            m_AutomaticAttack = CVar.GetSafeCvar("EnableAutoFire", true).Boolean;
+	            if (!fromForcedOff)
+	                m_AutomaticAttack = CVar.GetSafeCvar("EnableAutoFire", true).Boolean;
                 UIAutoFireSwitchs("shoulei", true, false, false, false);   
             }
             else
@@ -1602,7 +1616,7 @@ public class UIBattle : UIBase
 	{
 		// Converts a world point to screen space with the main camera, then to the NGUI camera's
 		// world space, so widgets can sit over 3D targets.
-		return UICamera.currentCamera.ScreenToWorldPoint(Camera.main.WorldToScreenPoint(position));
+		return UICamera.mainCamera.ScreenToWorldPoint(Camera.main.WorldToScreenPoint(position));
 	}
 
 	public void SetBlackBoard(AgentBlackBoard userData)
@@ -1631,6 +1645,9 @@ public class UIBattle : UIBase
 		BtnExitVehicler.SetActive(isActive);
 	}
 
+	// The buttons and the backpack switch that entering a vehicle hid.
+	private List<GameObject> vehicleHidden = new List<GameObject>();
+
 	/// <summary>
 	/// Vehicler mode UI Refresh
 	/// </summary>
@@ -1641,14 +1658,17 @@ public class UIBattle : UIBase
 		if(newUI){
 			for (var i = 0; i < inputPanelBtn.Count; i++)
 			{
-				// In vehicle mode every collected button except fire is hidden; the else branch
-				// shows all of them again.
-				if (inputPanelBtn[i].name != "btn_fire")
+				// In vehicle mode every shown collected button except fire is hidden; the else
+				// branch shows those again.
+				if (inputPanelBtn[i].name != "btn_fire" && inputPanelBtn[i].gameObject.activeSelf)
 				{
+					vehicleHidden.Add(inputPanelBtn[i].gameObject);
 					inputPanelBtn[i].gameObject.SetActive(false);
 				}
 			}
 			//关闭两个背包
+			if (m_switchBag.activeSelf)
+				vehicleHidden.Add(m_switchBag);
 			m_switchBag.gameObject.SetActive(false);
 
 			ShowEnterVehiclerBtn(false);
@@ -1664,10 +1684,11 @@ public class UIBattle : UIBase
 		}
 		else
 		{
-			for (var i = 0; i < inputPanelBtn.Count; i++)
+			for (var i = 0; i < vehicleHidden.Count; i++)
 			{
-				inputPanelBtn[i].gameObject.SetActive(true);
+				vehicleHidden[i].SetActive(true);
 			}
+			vehicleHidden.Clear();
 			BtnFire.gameObject.SetActive(!CVar.GetSafeCvar("EnableAutoFire", true).Boolean);
 			//修复进出载具，切回瞄准线问题
 			if (m_BlackBoard != null)

@@ -28,9 +28,9 @@ public class task_sign : MonoBehaviour {
 	public static Vector3 WorldToUI(Vector3 pos)
 	{
 		Vector3 screenPos = Camera.main.WorldToScreenPoint(pos);
-		// Goes back through UICamera.currentCamera rather than UICamera.mainCamera. z is zeroed to
-		// keep the sign on the UI plane.
-		Vector3 viewPos = UICamera.currentCamera.ScreenToWorldPoint(screenPos);
+		// Goes back through the UI camera, UICamera.mainCamera. z is zeroed to keep the sign on the
+		// UI plane.
+		Vector3 viewPos = UICamera.mainCamera.ScreenToWorldPoint(screenPos);
 		
 		viewPos.z = 0;
 		return viewPos;

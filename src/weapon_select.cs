@@ -284,7 +284,7 @@ public class weapon_select : MonoBehaviour
 	//武器的排序 因为要考虑到枪的安装  所以直接置顶处理吧   置顶后就是主武器
 	public void DeployList (ref List<GunData> gunList, GunData gun, bool Stick=true)
 	{
-		// A gun without config leaves the list unchanged, and an empty list comes back empty.
+		// A gun without config leaves the list unchanged; a gun that replaces none still goes on top.
 		if (gun == null || gun.WeaponConfig == null)
 			return;
 		
@@ -308,6 +308,8 @@ public class weapon_select : MonoBehaviour
 				newlist.Insert (0, gun);
 			}
 		}
+		if (!newlist.Contains (gun))
+			newlist.Insert (0, gun);
 		gunList = newlist;
 	}
 	

@@ -22,10 +22,10 @@ public class AiSightTests : GameTest {
     static bool Is(Agent a, PropertyKey key) => a.WorldState.GetProperty(key).GetBool();
 
     [Fact]
-    public void PlayerEyesSeeLivingFriendsInRange() {
+    public void PlayerEyesSeeLivingEnemiesInRange() {
         var me = NewAgent(0, 0, TeamType.Good, Sensor.EyesPlayer, false);
-        var friend = NewAgent(0, 10, TeamType.Good);
-        NewAgent(0, 2, TeamType.Bad);
+        var friend = NewAgent(0, 10, TeamType.Bad);
+        NewAgent(0, 2, TeamType.Good);
         EngineHost.Step();
         Assert.False(Is(me, PropertyKey.SeeEnemy));
         friend.transform.position = new Vector3(0, 0, 3);

@@ -129,7 +129,8 @@ public class BattleHudTests : GameTest {
         Assert.Equal("kaihuo1_1 False True True", state());
         Messenger.Broadcast("MSG_AUTOFIRE_CONTROL", false);
         Assert.Equal((true, false), (ui.BtnFire.gameObject.activeSelf, Obj(ui, "view_option/on").activeSelf));
-        foreach (var (gun, expected) in new[] { (1401, "kaijing True False False"), (1101, "kaihuo1_1 False True True"), (1901, "shoulei True False False"), (1101, "kaihuo1_1 False True True") }) {
+        foreach (var (gun, expected) in new[] { (1401, "kaijing True False False"), (1101, "kaihuo1_1 False True True"), (1901, "shoulei True False False"), (1101, "kaihuo1_1 False True True"),
+            (1401, "kaijing True False False"), (1901, "shoulei True False False"), (1101, "kaihuo1_1 False True True") }) {
             hero.BlackBoard.GunData = GunMgr.Instance.GetGunById(gun);
             Messenger.Broadcast("MSG_WEAPON_DATA_UPDATE");
             Assert.Equal(expected, state());
@@ -160,7 +161,8 @@ public class BattleHudTests : GameTest {
 
     [Fact]
     public void TrapProgressAndVehicleLayout() {
-        Level(LevelType.Level_Normal_Type);
+        Level(LevelType.Level_Normal_Type).Grenades = false;
+        LocalStorageMgr.Instance.GetLocalData<StorageGunModel>(GoodsFactory.Types.TFire_Gun).SetAddisArchive();
         var ui = Start();
         var events = new[] { (TrapTrigger.ETrapEvent.Stay, 1f, false, true), (TrapTrigger.ETrapEvent.Exit, 2f, false, false), (TrapTrigger.ETrapEvent.Stay, 2f, false, true), (TrapTrigger.ETrapEvent.Stay, 4f, true, false) };
         foreach (var (trapEvent, pass, success, shown) in events) {
@@ -174,6 +176,6 @@ public class BattleHudTests : GameTest {
         ui.UIfresh(true);
         Assert.Equal("btn_fire TrueFalseTrue", layout());
         ui.UIfresh(false);
-        Assert.Equal("btn_fire,btn_reload,btn_change,btn_jump,btn_bomb,btn_props2 FalseTrueFalse", layout());
+        Assert.Equal("btn_fire,btn_reload,btn_change,btn_jump,btn_props2,1 FalseTrueFalse", layout());
     }
 }

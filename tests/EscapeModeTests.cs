@@ -133,6 +133,15 @@ public class EscapeModeTests : GameTest, System.IDisposable {
     }
 
     [Fact]
+    public void MorePlayersThanSparePointsShareTheLeastCrowded() {
+        var enemies = Begin(4);
+        Assert.All(enemies.Append(hero), a => Assert.Contains(a.Position, Points));
+        Assert.All(enemies.Append(hero), a => Assert.True(Arrow(a).activeSelf));
+        enemies[0].TakeDamage(hero, 999);
+        Assert.Equal(1, (int)comp.MonstersKilled);
+    }
+
+    [Fact]
     public void HiddenPlacesGoToTheLeastUsedInTurn() {
         var enemies = Begin(3);
         foreach (var a in enemies.Append(hero)) a.transform.position = Points[0];

@@ -202,5 +202,14 @@ public class EventCenterTests : GameTest {
 
         Open(81);
         Assert.Equal(0, Num(2101));
+
+        var shifted = Serve(82);                                    // reward ids that are not list positions
+        shifted.colle_active_info.exchange_info[1].id = 5;
+        Center(Active(82, EnmActiveType.EnmActiveTypeChristmas));
+        Assert.True(mag.IsOpen());
+        mag.OnNetInfo(shifted);
+        ItemMgr.Instance.AddItem(2101, 40);
+        mag.GetIntegralReward(5, () => calls++);
+        Assert.Equal((0, 3, Btn.HaveReceive2), (Num(2101), calls, mag.IsIntegral(5)));
     }
 }

@@ -57,6 +57,7 @@ public class HudWidgetTests : GameTest {
         var task = new GameObject("task_sign").AddComponent<task_sign>();
         task.taskobject = target;
         task.UI_tasksign = sign;
+        UICamera.currentCamera = null;                              // no touch handled yet
         EngineHost.Step();
         Assert.True(sign.position.x > 0);
         target.position = new Vector3(0, 0, 5);
@@ -195,6 +196,8 @@ public class HudWidgetTests : GameTest {
         guns.SetUseBackpack(1);
         weapon.UpWeaponBag();
         Assert.Equal("步枪 weapon_1101 30/30 -", shown());
+        weapon.RefershRealTimeGunData(GunMgr.Instance.GetGunById(1401));
+        Assert.Equal("狙击枪 weapon_1401 5/5 weapon_1101", shown());
     }
 }
 

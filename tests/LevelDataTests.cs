@@ -48,12 +48,18 @@ public class LevelDataTests : GameTest {
         flock.SetEnemy(null);
         Assert.Equal(0, flock.EnemyCount);
         Assert.Single(flock.Enemy);
+
+        var enemy = new LevelEnemy2 { RoleID = 3, normalAttr = new NormalAttr(), patrolPoints = new[] { Vector3.one }, patrolRadius = 4 };
+        var copy = enemy.Clone();
+        copy.normalAttr.Position = copy.patrolPoints[0] = Vector3.up;
+        Assert.Equal((3, 4f, Vector3.zero, Vector3.one), (copy.RoleID, copy.patrolRadius, enemy.normalAttr.Position, enemy.patrolPoints[0]));
     }
 
     [Fact]
     public void NamesAndIndexOrder() {
         Assert.Equal("Player", LevelEditDataAttr.GetObjectName(LevelEditDataAttr.EditType.Player));
         Assert.Equal("SparePoint_", LevelEditDataAttr.GetObjectName(LevelEditDataAttr.EditType.SparePoint));
+        Assert.Equal(("SceneFlock_", "SceneBlock_"), (LevelEditDataAttr.GetObjectName(LevelEditDataAttr.EditType.SceneFlock), LevelEditDataAttr.GetObjectName(LevelEditDataAttr.EditType.SceneBlock)));
         Assert.Equal("UNKNOW", LevelEditDataAttr.GetObjectName(LevelEditDataAttr.EditType.SafeArea));
         Assert.True(new FlockIndex(1, 5).CompareTo(new FlockIndex(2, 0)) < 0);
         Assert.True(new FlockIndex(2, 3).CompareTo(new FlockIndex(2, 1)) > 0);

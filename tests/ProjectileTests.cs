@@ -109,6 +109,13 @@ public class ProjectileTests : GameTest {
         shooter.WeaponComponent.GetCurrentWeapon().Busy = false;
         shooter.BlackBoard.Health = 0;
         Assert.True(flame.IsFinished());
+
+        var foe = NewAgent(0, 8, TeamType.Bad);                     // the pooled flame in another hand and gun
+        var strong = new GunData { FireInterval = 0.5f };
+        strong.curAttr.firePower = 25;
+        EngineHost.RunSeconds(1);
+        flame.ProjectileInit(new Vector3(0, 0, 6), Vector3.back, new Projectile.InitSettings { agent = foe, gunData = strong });
+        Assert.Equal((75f, 80f), (others[1].BlackBoard.Health, inCone.BlackBoard.Health));
     }
 
     [Fact]
@@ -136,6 +143,12 @@ public class ProjectileTests : GameTest {
         shooter.BlackBoard.Desires.WeaponTriggerOn = false;
         EngineHost.Step();
         Assert.Equal(0, beam.MaxBeamLength);
+
+        new GameObject("Wall", typeof(BoxCollider)).transform.position = new Vector3(0, 0, 5);
+        gun.curAttr.firePower = 10;
+        EngineHost.Step();
+        laser.ProjectileInit(muzzle, Vector3.forward, Settings(shooter));
+        Assert.Equal(90, first.BlackBoard.Health);
     }
 
     [Fact]

@@ -29,6 +29,8 @@ public class StorageTests : GameTest {
         model.SetLocalData(1, true);
         model.SetBackpack(1, 2, 2);
         model.SetBackpack(1, 1, 1);
+        model.SetBackpack(0, 3, 2);                                 // a slot and a backpack out of sequence
+        model.SetBackpack(4, 0, 1);
         model.SetUseBackpack(1);
         model.SetAddisArchive();
         Restart();
@@ -37,9 +39,13 @@ public class StorageTests : GameTest {
         var upgraded = loaded.Datas[1];
         Assert.Equal((1203, 4, 2, 1, false), ((int)upgraded.WeaponID, (int)upgraded.Level, (int)upgraded.Quality, (int)upgraded.QualityGrade, (bool)upgraded.State));
         Assert.True(loaded.Datas[0].State);
-        Assert.Equal(2, loaded.Backpack.Count);
+        Assert.Equal(new[] { 0, 1, 4 }, loaded.Backpack.Select(b => (int)b.BackpackId));
         loaded.IsExist(1, out StorageBackpackData pack);
         Assert.Equal(new[] { (0, 1101), (1, 1), (2, 2) }, pack.Backpack.Select(s => ((int)s.Id, (int)s.Value)).OrderBy(s => s));
+        loaded.IsExist(0, out pack);
+        Assert.Equal(new[] { (0, 1101), (3, 2) }, pack.Backpack.Select(s => ((int)s.Id, (int)s.Value)).OrderBy(s => s));
+        loaded.IsExist(4, out pack);
+        Assert.Equal(new[] { (0, 1) }, pack.Backpack.Select(s => ((int)s.Id, (int)s.Value)));
         Assert.Equal(1, (int)loaded.curUseBackpack);
         Assert.True(loaded.isArchive);
     }

@@ -85,6 +85,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes {
             var hiddenKey = Hide(key);
             return PlayerPrefs.HasKey(hiddenKey) ? Show(PlayerPrefs.GetString(hiddenKey)) : defaultValue;
         }
+        public static bool HasKey(string key) { return PlayerPrefs.HasKey(Hide(key)); }
         public static void SetInt(string key, int value) { SetString(key, value.ToString()); }
         public static int GetInt(string key, int defaultValue = 0) { return int.Parse(GetString(key, defaultValue.ToString())); }
         public static void SetBool(string key, bool value) { SetInt(key, value ? 1 : 0); }

@@ -26,6 +26,7 @@ namespace DG.Tweening {
         private bool m_started;
         private bool m_playing = true;
         private bool m_autoKill = true;
+        private bool m_killed;
         private Action m_onUpdate;
 
         internal Tweener(Func<Color> getter, Action<Color> setter, float endAlpha, float duration) {
@@ -38,6 +39,7 @@ namespace DG.Tweening {
         public Tweener OnUpdate(Action action) { m_onUpdate = action; return this; }
         public Tweener SetAutoKill(bool autoKill) { m_autoKill = autoKill; return this; }
         public void Pause() { m_playing = false; }
+        public void Kill(bool complete = false) { m_killed = true; }
 
         public Tweener ChangeStartValue(object newStartValue, float newDuration = -1) {
             m_start = (Color)newStartValue;
@@ -54,6 +56,7 @@ namespace DG.Tweening {
 
         // Advances by dt and returns true when the tween is done and to be dropped.
         internal bool Advance(float dt) {
+            if (m_killed) return true;
             if (!m_playing) return false;
             m_elapsed = Mathf.Min(m_elapsed + dt, m_duration);
             Apply();
