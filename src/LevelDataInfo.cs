@@ -130,9 +130,9 @@ public class LevelDataInfo
 
     public LevelEnemy AddSceneEnemy()
     {
-        LevelEnemy newNpc = new LevelEnemy();
-        LevelDataCommFunc.Add<LevelEnemy>(ref newNpc, ref SceneEnemys, ref SceneEnemyCount);
-        return newNpc;
+        LevelEnemy newEnemy = new LevelEnemy();
+        LevelDataCommFunc.Add<LevelEnemy>(ref newEnemy, ref SceneEnemys, ref SceneEnemyCount);
+        return newEnemy;
     }
     #endregion
 
@@ -199,9 +199,9 @@ public class LevelDataInfo
 
     public LevelSceneSwitch AddSceneSwitch()
     {
-        LevelSceneSwitch newSceneBlock = new LevelSceneSwitch();
-        LevelDataCommFunc.Add<LevelSceneSwitch>(ref newSceneBlock, ref SceneSwitchs, ref SceneSwitchsCount);
-        return newSceneBlock;
+        LevelSceneSwitch newSceneSwitch = new LevelSceneSwitch();
+        LevelDataCommFunc.Add<LevelSceneSwitch>(ref newSceneSwitch, ref SceneSwitchs, ref SceneSwitchsCount);
+        return newSceneSwitch;
     }
     #endregion
 
@@ -299,9 +299,7 @@ public class LevelDataInfo
     /// </summary>
     public LevelSceneSwitch GetSceneSwitch(int id)
     {
-        LevelSceneSwitch[] switchs= SceneSwitchs;
-
-        foreach(LevelSceneSwitch s in switchs)
+        foreach(LevelSceneSwitch s in SceneSwitchs)
         {
             if(s.switchID == id)
             {

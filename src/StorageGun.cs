@@ -22,8 +22,8 @@ public class StorageGunData {
         SetKeyAndUniqueID(key, uniqueID);
         // The prefs key is the model key with the id appended, so the model key "Gun" and id 3
         // read "Gun3".
-        var arrays = key + UniqueID.ToString();
-        var sLine = LocalStorageHelper.StringToArray(ObscuredPrefs.GetString(arrays));
+        var prefsKey = key + UniqueID.ToString();
+        var sLine = LocalStorageHelper.StringToArray(ObscuredPrefs.GetString(prefsKey));
         // The field order here must match the order written in Save; a missing or non-numeric
         // entry throws while parsing.
         Level = int.Parse(sLine[0]);
@@ -33,8 +33,8 @@ public class StorageGunData {
         QualityGrade = int.Parse(sLine[4]);
     }
     public void Save() {
-        var arrays = Key + UniqueID.ToString();
-        ObscuredPrefs.SetString(arrays, LocalStorageHelper.ArrayToString(Level, WeaponID, State, Quality, QualityGrade));
+        var prefsKey = Key + UniqueID.ToString();
+        ObscuredPrefs.SetString(prefsKey, LocalStorageHelper.ArrayToString(Level, WeaponID, State, Quality, QualityGrade));
     }
 }
 

@@ -17,15 +17,15 @@ public class StorageInvestRecordData {
     }
     public void Load(ObscuredString key, ObscuredInt uniqueID) {
         SetKeyAndUniqueID(key, uniqueID);
-        var arrays = key + UniqueID.ToString();
-        var sLine = LocalStorageHelper.StringToArray(ObscuredPrefs.GetString(arrays));
+        var prefsKey = key + UniqueID.ToString();
+        var sLine = LocalStorageHelper.StringToArray(ObscuredPrefs.GetString(prefsKey));
         ActiveID = int.Parse(sLine[0]);
         MoneyCost = int.Parse(sLine[1]);
         MoneyGet = int.Parse(sLine[2]);
     }
     public void Save() {
-        var arrays = Key + UniqueID.ToString();
-        ObscuredPrefs.SetString(arrays, LocalStorageHelper.ArrayToString(ActiveID, MoneyCost, MoneyGet));
+        var prefsKey = Key + UniqueID.ToString();
+        ObscuredPrefs.SetString(prefsKey, LocalStorageHelper.ArrayToString(ActiveID, MoneyCost, MoneyGet));
     }
 }
 
@@ -54,7 +54,6 @@ public class StorageInvestRecordModel : StorageModel {
         StorageInvestRecordData data = new StorageInvestRecordData();
         // The id is taken before the record is added, so the first record is 1.
         SaveCount++;
-        data = new StorageInvestRecordData();
         data.SetKeyAndUniqueID(SaveKey, SaveCount);
         data.ActiveID = activeID;
         data.MoneyCost = moneyCost;

@@ -16,14 +16,14 @@ public class StorageItemData {
     }
     public void Load(ObscuredString key, ObscuredInt uniqueID) {
         SetKeyAndUniqueID(key, uniqueID);
-        var arrays = key + UniqueID.ToString();
-        var sLine = LocalStorageHelper.StringToArray(ObscuredPrefs.GetString(arrays));
+        var prefsKey = key + UniqueID.ToString();
+        var sLine = LocalStorageHelper.StringToArray(ObscuredPrefs.GetString(prefsKey));
         ItemID = int.Parse(sLine[0]);
         Number = int.Parse(sLine[1]);
     }
     public void Save() {
-        var arrays = Key + UniqueID.ToString();
-        ObscuredPrefs.SetString(arrays, LocalStorageHelper.ArrayToString(ItemID, Number));
+        var prefsKey = Key + UniqueID.ToString();
+        ObscuredPrefs.SetString(prefsKey, LocalStorageHelper.ArrayToString(ItemID, Number));
     }
 }
 

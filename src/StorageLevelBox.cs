@@ -16,14 +16,14 @@ public class StorageLevelBoxData {
     }
     public void Load(ObscuredString key, ObscuredInt uniqueID) {
         SetKeyAndUniqueID(key, uniqueID);
-        var arrays = key + UniqueID.ToString();
-        var sLine = LocalStorageHelper.StringToArray(ObscuredPrefs.GetString(arrays));
+        var prefsKey = key + UniqueID.ToString();
+        var sLine = LocalStorageHelper.StringToArray(ObscuredPrefs.GetString(prefsKey));
         LevelID = int.Parse(sLine[0]);
         State = int.Parse(sLine[1]);
     }
     public void Save() {
-        var arrays = Key + UniqueID.ToString();
-        ObscuredPrefs.SetString(arrays, LocalStorageHelper.ArrayToString(LevelID, State));
+        var prefsKey = Key + UniqueID.ToString();
+        ObscuredPrefs.SetString(prefsKey, LocalStorageHelper.ArrayToString(LevelID, State));
     }
 }
 

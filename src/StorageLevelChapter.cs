@@ -18,15 +18,15 @@ public class StorageLevelChapterData {
     }
     public void Load(ObscuredString key, ObscuredInt uniqueID) {
         SetKeyAndUniqueID(key, uniqueID);
-        var arrays = key + UniqueID.ToString();
-        var sLine = LocalStorageHelper.StringToArray(ObscuredPrefs.GetString(arrays));
+        var prefsKey = key + UniqueID.ToString();
+        var sLine = LocalStorageHelper.StringToArray(ObscuredPrefs.GetString(prefsKey));
         Chapter = int.Parse(sLine[0]);
         Diffcult = int.Parse(sLine[1]);
         CompoleteState = int.Parse(sLine[2]);
     }
     public void Save() {
-        var arrays = Key + UniqueID.ToString();
-        ObscuredPrefs.SetString(arrays, LocalStorageHelper.ArrayToString(Chapter, Diffcult, CompoleteState));
+        var prefsKey = Key + UniqueID.ToString();
+        ObscuredPrefs.SetString(prefsKey, LocalStorageHelper.ArrayToString(Chapter, Diffcult, CompoleteState));
     }
 }
 

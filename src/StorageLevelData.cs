@@ -19,10 +19,10 @@ public class StorageLevelData {
     }
     public void Load(ObscuredString key, ObscuredInt uniqueID) {
         SetKeyAndUniqueID(key, uniqueID);
-        var arrays = key + UniqueID.ToString();
+        var prefsKey = key + UniqueID.ToString();
         // The values are read back in the order Save writes them; a stored string with fewer than
         // five parts throws.
-        var sLine = LocalStorageHelper.StringToArray(ObscuredPrefs.GetString(arrays));
+        var sLine = LocalStorageHelper.StringToArray(ObscuredPrefs.GetString(prefsKey));
         levelID = int.Parse(sLine[0]);
         taskID1 = int.Parse(sLine[1]);
         taskID2 = int.Parse(sLine[2]);
@@ -30,7 +30,7 @@ public class StorageLevelData {
         levelState = int.Parse(sLine[4]);
     }
     public void Save() {
-        var arrays = Key + UniqueID.ToString();
-        ObscuredPrefs.SetString(arrays, LocalStorageHelper.ArrayToString(levelID, taskID1, taskID2, taskID3, levelState));
+        var prefsKey = Key + UniqueID.ToString();
+        ObscuredPrefs.SetString(prefsKey, LocalStorageHelper.ArrayToString(levelID, taskID1, taskID2, taskID3, levelState));
     }
 }
