@@ -32,7 +32,7 @@ public class EscapeEnemyComp : ModeCompBase {
     /// </summary>
     float waitBornTime = 5;
 
-    public CodeStage.AntiCheat.ObscuredTypes.ObscuredInt MonstersKilled = 0;
+    public ObscuredInt MonstersKilled = 0;
 
     LevelSys levelSys;
     LevelAttr curLevelAttr;
@@ -60,21 +60,17 @@ public class EscapeEnemyComp : ModeCompBase {
         cacheAgentList = new List<Agent>(matchListCount);
         bornLockList = new List<float>(matchListCount);
 
-        NormalAttr curBirth = default(NormalAttr);
         for (int i = 0; i < matchListCount; i++) {
             // Agentlist is still empty here, so the first placement is ordered only by the random
             // bonus.
-            curBirth = RamdomBirthPoint();
-            CreateActor(matchData[i], curBirth);
+            CreateActor(matchData[i], RamdomBirthPoint());
         }
         // Snapshot of every match agent, including the player. It is used for the crowding counts
         // at later spawns.
         Agentlist = new List<Agent>(matchAgentDict.Keys);
         Dictionary<Agent, MatchPlayer>.Enumerator enumerator = matchAgentDict.GetEnumerator();
-        GameObject matchArrow = null;
         while (enumerator.MoveNext()) {
-            matchArrow = AddArrow(enumerator.Current.Key.Transform, false);
-            agentArrowDict.Add(enumerator.Current.Key, matchArrow);
+            agentArrowDict.Add(enumerator.Current.Key, AddArrow(enumerator.Current.Key.Transform, false));
         }
         enumerator.Dispose();
 
@@ -102,8 +98,7 @@ public class EscapeEnemyComp : ModeCompBase {
             cacheAgentList.Add(agent);
             bornLockList.Add(Time.time + waitBornTime);
         }
-        GameObject arrow = agentArrowDict[agent];
-        arrow.SetActive(false);
+        agentArrowDict[agent].SetActive(false);
 
         // Runs even when DeathResetToBorn returns false.
         BattleMgr.Ins.ProccessPVPReborn(false);
@@ -122,8 +117,7 @@ public class EscapeEnemyComp : ModeCompBase {
             cacheAgentList.Add(agent);
             bornLockList.Add(Time.time + waitBornTime);
         }
-        GameObject arrow = agentArrowDict[agent];
-        arrow.SetActive(false);
+        agentArrowDict[agent].SetActive(false);
     }
 
 
@@ -134,20 +128,18 @@ public class EscapeEnemyComp : ModeCompBase {
             return;
         }
         try {
-            int bcount = birthLockList.Count;
             // Walk backwards so RemoveAt(i) does not shift entries not yet checked; the lock list
             // and the cache list share indexes and must be removed together.
-            for (int i = bcount - 1; i >= 0; i--) {
+            for (int i = birthLockList.Count - 1; i >= 0; i--) {
                 if (birthLockList[i] <= Time.time) {
                     birthLockList.RemoveAt(i);
                     cacheBirthList.RemoveAt(i);
                 }
             }
 
-            int acount = bornLockList.Count;
             // Same backwards walk; bornLockList[j] and cacheAgentList[j] belong to the same agent,
             // so both are removed after the respawn.
-            for (int j = acount - 1; j >= 0; j--) {
+            for (int j = bornLockList.Count - 1; j >= 0; j--) {
                 if (bornLockList[j] <= Time.time) {
                     ResetToBorn(cacheAgentList[j]);
                     bornLockList.RemoveAt(j);
@@ -191,12 +183,12 @@ public class EscapeEnemyComp : ModeCompBase {
         {
             NormalAttr point = birthPoints[i];
             HiddenInfo info = new HiddenInfo();
-            int num = 0;
+            int nearbyCount = 0;
             for (int a = 0; a < Agentlist.Count;a++)
             {
                 if (Vector3.Distance(point.Position, Agentlist[a].transform.position)< 20)
                 {
-                    num++;
+                    nearbyCount++;
                 }
             }
             info.id = i;
@@ -204,7 +196,7 @@ public class EscapeEnemyComp : ModeCompBase {
             // The random 0..2 added to the crowd count breaks ties, so points with equal counts do
             // not always come out in the same order. Example: 1 agent nearby plus a roll of 2
             // scores 3.
-            info.enemNem = num + UnityEngine.Random.Range(0,3);
+            info.enemNem = nearbyCount + UnityEngine.Random.Range(0,3);
             
             listy.Add(info);
         }
@@ -243,16 +235,16 @@ public class EscapeEnemyComp : ModeCompBase {
         {
             NormalAttr point = birthPoints[i];
             HiddenInfo info = new HiddenInfo();
-            int num = 0;
+            int nearbyCount = 0;
             for (int a = 0; a < Agentlist.Count; a++)
             {
                 if (Vector3.Distance(point.Position, Agentlist[a].transform.position) < 20)
                 {
-                    num++;
+                    nearbyCount++;
                 }
             }
             info.pos = point.Position;
-            info.enemNem = num;
+            info.enemNem = nearbyCount;
             // orderNum is still 0 here, so maxNum starts equal to enemNem.
             info.maxNum = info.enemNem + info.orderNum;
 
@@ -349,8 +341,7 @@ public class EscapeEnemyComp : ModeCompBase {
         Utility_GameObject.SetObjectPosion(agent.GameObject, curPoint.Position, curPoint.Rotate, curPoint.Scale);
         agent.BlackBoard.Desires.Rotation = agent.Transform.rotation;
         agent.GameObject.SetActive(true);
-        GameObject arrow = agentArrowDict[agent];
-        arrow.SetActive(true);
+        agentArrowDict[agent].SetActive(true);
 
         if (agent.IsOwner) {
             // Revives the player only if still dead and not already reviving, so the revive does
@@ -374,7 +365,7 @@ public class EscapeEnemyComp : ModeCompBase {
             KeyValuePair<Agent, MatchPlayer> kvp = enumerator.Current;
             // Reference comparison. If more than one key matches, the last one found is returned;
             // if none matches, the result is null.
-            if ((object)kvp.Value == (object)player) {
+            if (kvp.Value == player) {
                 retAgent = enumerator.Current.Key;
             }
         }

@@ -103,11 +103,11 @@ public class SensorEyesAI : SensorBase
 
                 // The ray is clipped to the target distance, so only blockers between the eye and
                 // the target count.
-                int num = Physics.RaycastNonAlloc(origin, dir, UnGfx.rayHits, dist, ObjectLayerMask.CheckLostMask, 
+                int hitCount = Physics.RaycastNonAlloc(origin, dir, UnGfx.rayHits, dist, ObjectLayerMask.CheckLostMask, 
                     QueryTriggerInteraction.Ignore);
 
                 // 被遮挡
-                if (num > 0)
+                if (hitCount > 0)
                 {
                     // On the first blocked frame a see event is still sent, so the agent commits
                     // to the enemy once before it can lose it.

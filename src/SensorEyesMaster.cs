@@ -93,12 +93,12 @@ public class SensorEyesMaster : SensorBase
                 Owner.WorldState.SetProperty(PropertyKey.InMeleeRange, true);
             }
 
-            int num = Physics.RaycastNonAlloc(origin, dir, UnGfx.rayHits, dist, ObjectLayerMask.CheckLostMask, 
+            int hitCount = Physics.RaycastNonAlloc(origin, dir, UnGfx.rayHits, dist, ObjectLayerMask.CheckLostMask, 
                 QueryTriggerInteraction.Ignore);
 
             // A blocked view is ignored while the level has an enemies' target; the agent then
             // goes on as if it sees the enemy.
-            if (num > 0 && LevelSys.Instance.GetEnemysTarget() == null)
+            if (hitCount > 0 && LevelSys.Instance.GetEnemysTarget() == null)
             {
                 // A newly chosen target is treated as seen once even behind cover, so the target
                 // is committed before it can be lost.
@@ -314,9 +314,9 @@ public class SensorEyesMaster : SensorBase
             }
         }
         
-        int num = Physics.RaycastNonAlloc(origin, dir, UnGfx.rayHits, dist, ObjectLayerMask.CheckLostMask,
+        int hitCount = Physics.RaycastNonAlloc(origin, dir, UnGfx.rayHits, dist, ObjectLayerMask.CheckLostMask,
                 QueryTriggerInteraction.Ignore);
-        if (num > 0)
+        if (hitCount > 0)
         {
            return false;
         }

@@ -85,10 +85,9 @@ public class SensorEyesMelee : SensorBase
                 // The hiding place is read once; later changes to it are not seen by this sensor.
                 m_HiddenPos = m_escapeEnemy.GetHiddenPlace();
 
-                float time = 180.0f;
                 // Escape behaviour runs for 180 seconds after the first reset in an escape level,
                 // then normal sensing takes over.
-                timeobj = Timer.Instance.Add(time, 1, () =>
+                timeobj = Timer.Instance.Add(180.0f, 1, () =>
                 {
                     isEscapeModel = false;
                 });
@@ -286,10 +285,10 @@ public class SensorEyesMelee : SensorBase
                         Owner.WorldState.SetProperty(PropertyKey.InMeleeRange, true);
                     }
 
-                    int num = Physics.RaycastNonAlloc(origin, dir, UnGfx.rayHits, dist, ObjectLayerMask.CheckLostMask,
+                    int hitCount = Physics.RaycastNonAlloc(origin, dir, UnGfx.rayHits, dist, ObjectLayerMask.CheckLostMask,
                         QueryTriggerInteraction.Ignore);
 
-                    if (num > 0 && LevelSys.Instance.GetEnemysTarget() == null)
+                    if (hitCount > 0 && LevelSys.Instance.GetEnemysTarget() == null)
                     {
                         if (bFirst || curTarget!= enemy)
                         {
@@ -490,9 +489,9 @@ public class SensorEyesMelee : SensorBase
                 return false;
             }
         }
-        int num = Physics.RaycastNonAlloc(origin, dir, UnGfx.rayHits, dist, ObjectLayerMask.CheckLostMask,
+        int hitCount = Physics.RaycastNonAlloc(origin, dir, UnGfx.rayHits, dist, ObjectLayerMask.CheckLostMask,
                 QueryTriggerInteraction.Ignore);
-        if (num > 0)
+        if (hitCount > 0)
         {
             return false;
         }
