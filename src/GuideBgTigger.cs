@@ -19,8 +19,7 @@ public class GuideBgTigger : MonoBehaviour {
     {
         if (isPressed)
         {
-            UIEventListener.VoidDelegate voiddelegate = UIEventListener.Get(this.gameObject).onClick;
-            voiddelegate(this.gameObject);
+            UIEventListener.Get(this.gameObject).onClick(this.gameObject);
         }
     }
 }

@@ -694,9 +694,8 @@ public class UIBattle : UIBase
 	    var levelDataAttr = LevelSys.Instance.GetCurLevelAttr();
         targetArrowList = new List<BaseSwitch>();
         direct.SetActive(false);
-        var arrowId = levelDataAttr.levelTrigger;
         // The raw levelTrigger string is shown as the target text.
-        lblLevelTarget.text = arrowId;
+        lblLevelTarget.text = levelDataAttr.levelTrigger;
 
         CustomVictoryComp comp = LevelSys.Instance.GetPlayMode().GetComponent<CustomVictoryComp>(ModeComponentType.COMP_VICTORY);
         if (comp != null)
@@ -712,10 +711,10 @@ public class UIBattle : UIBase
                 case VictoryConditionType.KillEnemyNumber:
                 {
                     killNumberForWin.gameObject.SetActive(true);
-                    int num = 0;
-                    // If the parse fails, num stays 0 and the target is set to 0 kills.
-                    int.TryParse(comp.GetCurCondition().param[0], out num);
-                    killNumberForWin.SetNeedKillNumber(num);
+                    int needKillNumber = 0;
+                    // If the parse fails, needKillNumber stays 0 and the target is set to 0 kills.
+                    int.TryParse(comp.GetCurCondition().param[0], out needKillNumber);
+                    killNumberForWin.SetNeedKillNumber(needKillNumber);
                     break;
                 }
             }
@@ -788,7 +787,7 @@ public class UIBattle : UIBase
 	{
 		// The task panel counts as collapsed at x = -202; any other position plays the tween in
 		// reverse.
-		if (tp.transform.localPosition.x == (float)-202)
+		if (tp.transform.localPosition.x == -202)
 		{
 			tp.PlayForward();
 		}
@@ -921,7 +920,7 @@ public class UIBattle : UIBase
 			// another type.
 			bool fromForcedOff = m_LastWeaponType == 4 || m_LastWeaponType == 99;
 			m_AutoMagazineCd = m_BlackBoard.GunData.WeaponConfig.reloadTime;
-			m_AutoAmmoInClip = (int)m_BlackBoard.GunData.curAttr.magazineSize * m_BlackBoard.GunData.WeaponConfig.reloadSize;
+			m_AutoAmmoInClip = m_BlackBoard.GunData.curAttr.magazineSize * m_BlackBoard.GunData.WeaponConfig.reloadSize;
 			m_LastWeaponType = m_CurWeaponType;
             //狙击枪
             if (m_CurWeaponType == 4)
@@ -1026,9 +1025,9 @@ public class UIBattle : UIBase
 	}
 
 	//危险预警
-	private void ShowDanger(bool isBool, int earlyWarningId)
+	private void ShowDanger(bool isEnter, int earlyWarningId)
 	{
-		if(isBool)
+		if(isEnter)
 		{
 			// A warning id is added on every enter, so the same id can appear more than once.
 			// Remove takes out only one copy, so the panel stays up until each enter has a
@@ -1070,7 +1069,7 @@ public class UIBattle : UIBase
 			{
                 // When the last warning clears, the fade from white is replayed.
                 // SetAutoKill(false) keeps the tween alive so it can be restarted.
-                tweener.ChangeStartValue(new Color(1, 1, 1, 1), -1).Restart(true);
+                tweener.ChangeStartValue(Color.white, -1).Restart(true);
 			} 
 			else
 			{
@@ -1166,7 +1165,7 @@ public class UIBattle : UIBase
 		// still in progress.
 		if(m_BlackBoard.ReloadEndTime - Time.timeSinceLevelLoad >= 0)
 		{
-			Reload.UpdatePro(m_BlackBoard.ReloadEndTime - Time.timeSinceLevelLoad, (float)m_BlackBoard.GunData.curAttr.reloadSpeed);
+			Reload.UpdatePro(m_BlackBoard.ReloadEndTime - Time.timeSinceLevelLoad, m_BlackBoard.GunData.curAttr.reloadSpeed);
 			Sight.Hide();
 			Weapon_Selection.CanChange = false;
 			bReloadProj = true;
@@ -1199,7 +1198,7 @@ public class UIBattle : UIBase
 			m_AutoMagazineTime = 0;
 			// Reloads when the clip holds less than magazineSize times reloadSize, e.g. 30 × 0.3
 			// gives a threshold of 9.
-			if ((int)m_BlackBoard.GunData.AmmoInClip < m_AutoAmmoInClip)
+			if (m_BlackBoard.GunData.AmmoInClip < m_AutoAmmoInClip)
 				PlayerControlsMobile.OnReload(null);
         }
     }
@@ -1261,8 +1260,7 @@ public class UIBattle : UIBase
 		if (dist != directLen)
 		{
 			directLen = dist;
-			var s = ConstStringTable.GetNumIntern(dist);
-			directLabel.text = s + "m";
+			directLabel.text = ConstStringTable.GetNumIntern(dist) + "m";
 		}
 
 		//刷新方向箭头
@@ -1334,18 +1332,18 @@ public class UIBattle : UIBase
 		}
     }
 
-	IEnumerator playGoldAddAnim(int count1, int count2)
+	IEnumerator playGoldAddAnim(int fromCount, int toCount)
 	{
-		int goldCount = count1;
+		int goldCount = fromCount;
 		var timer = 2f;
 		while (timer > 0f)
 		{
 			timer -= Time.deltaTime;
-			if (goldCount <= count2)
+			if (goldCount <= toCount)
 			{
 				// A span under 300 steps by 3 per frame, otherwise by 5; the count is clamped to
-				// count2 and the coroutine still runs its full 2 seconds.
-				if (count2 - count1 < 300)
+				// toCount and the coroutine still runs its full 2 seconds.
+				if (toCount - fromCount < 300)
 				{
 					goldCount += 3;
 				}
@@ -1354,9 +1352,9 @@ public class UIBattle : UIBase
 					goldCount += 5;
 				}
 
-				if (goldCount >= count2)
+				if (goldCount >= toCount)
 				{
-					goldCount = count2;
+					goldCount = toCount;
 				}
 
 				// "D4" pads to four digits, e.g. 250 shows as "0250".
@@ -1441,7 +1439,7 @@ public class UIBattle : UIBase
 				{
 					for(var i = 0; i < enemys.Count; i++)
 					{
-						var skull = Instantiate(hint) as GameObject;
+						var skull = Instantiate(hint);
 						skull.transform.parent = hint.transform.parent;
 						skull.transform.localScale = Vector3.one;
 						skull.transform.localRotation = hint.transform.localRotation;
@@ -1452,12 +1450,12 @@ public class UIBattle : UIBase
 				}
 				for(var j = 0; j < enemys.Count; j++)
 				{
-					Vector3 Aim = (enemys[j].Position - m_BlackBoard.Owner.Position);
+					Vector3 toEnemy = (enemys[j].Position - m_BlackBoard.Owner.Position);
 					// Starting alpha fades with distance, e.g. 4 m gives 0.6; GetAimEnemys keeps
 					// enemies only within 10 m (squared distance under 100), so it stays above 0.
-					SkullsTween[j].from = 1 - Aim.magnitude / 10;
-					Aim.y = 0;
-					Quaternion rotation = Quaternion.LookRotation(Aim);
+					SkullsTween[j].from = 1 - toEnemy.magnitude / 10;
+					toEnemy.y = 0;
+					Quaternion rotation = Quaternion.LookRotation(toEnemy);
 
 					Skulls[j].SetActive(true);
 					// Same delta rotation as the objective arrow, plus 180 degrees, so each skull
@@ -1556,8 +1554,7 @@ public class UIBattle : UIBase
 			PVPEnemyMgrComp manager = LevelSys.Instance.GetPlayMode().GetComponent(ModeComponentType.COMP_ENEMYMGR) as PVPEnemyMgrComp;
 			if (manager != null)
 			{
-				string name = manager.GetMatchData(enemy).name;
-				uiBlood.Init(name, enemy.BlackBoard.Health, attr.hp);
+				uiBlood.Init(manager.GetMatchData(enemy).name, enemy.BlackBoard.Health, attr.hp);
 				gPosition = WorldToScreenPosition(enemy.BoundCenter + Vector3.up);
 			}
 		}
@@ -1584,32 +1581,27 @@ public class UIBattle : UIBase
 
 	void showSpeed()
 	{
-		var l = value.GetComponent<UILabel>();
-		l.text = string.Format(MaxSpeed.ToString());
+		value.GetComponent<UILabel>().text = string.Format(MaxSpeed.ToString());
 	}
 
 	void showTScord()
 	{
-		var l = Tvalue.GetComponent<UILabel>();
-		l.text = string.Format(Tscope.ToString());
+		Tvalue.GetComponent<UILabel>().text = string.Format(Tscope.ToString());
 	}
 
 	void showLerp()
 	{
-		var l = Lvalue.GetComponent<UILabel>();
-		l.text = string.Format(LerpValue.ToString());
+		Lvalue.GetComponent<UILabel>().text = string.Format(LerpValue.ToString());
 	}
 
 	void showSmooth()
 	{
-		var l = SmoothLabel.GetComponent<UILabel>();
-		l.text = string.Format(SmoothValue.ToString());
+		SmoothLabel.GetComponent<UILabel>().text = string.Format(SmoothValue.ToString());
 	}
 
 	void showLine()
 	{
-		var l = LineLabel.GetComponent<UILabel>();
-		l.text = string.Format(LineValue.ToString());
+		LineLabel.GetComponent<UILabel>().text = string.Format(LineValue.ToString());
 	}
 
 	public Vector3 WorldToScreenPosition(Vector3 position)
@@ -1736,7 +1728,7 @@ public class UIBattle : UIBase
 		if (endlessWave == null || m_escape == null)
 			return;
 
-		int iPlaneItemCnt = (int)BattleDropMgr.Ins.GetPickupItemNum();
+		int iPlaneItemCnt = BattleDropMgr.Ins.GetPickupItemNum();
 		// 30 and 3 are fixed totals shown after the slash.
 		endlessWave.text = string.Format("剩余玩家:{0}/{1}", m_escape.SurviveNum(), 30);
 		endlessTime.text = string.Format("所持空投:{0}/{1}", iPlaneItemCnt, 3);
@@ -1751,10 +1743,10 @@ public class UIBattle : UIBase
 		// Re-arms itself each tick; setting upEscapeTime to null (as OnDestroy does) stops the
 		// chain at the next call, since the guard above returns early.
 		upEscapeTime = Timer.Instance.Add(1f, 1, UpEscapeTime);
-		int passTime = m_drop.GetParadropTime();
+		int secondsLeft = m_drop.GetParadropTime();
 		// Splits seconds into minutes and seconds, e.g. 125 gives "2:5"; the seconds part is not
 		// zero-padded.
-		highTitle.text = string.Format("空投倒计时:[FF0000]{0}:{1}", passTime / 60, passTime % 60);
+		highTitle.text = string.Format("空投倒计时:[FF0000]{0}:{1}", secondsLeft / 60, secondsLeft % 60);
 	}
 	#endregion
 }
