@@ -33,7 +33,7 @@ public class ProjectileLaser : Projectile
             hitLength = 100;
         }
 
-        float getLength = PerformLineHit(pos, dir, (float)hitLength);
+        float getLength = PerformLineHit(pos, dir, hitLength);
 
         // Moves only a deltaTime fraction toward the hit distance. At 60 fps, going from 0 toward
         // 30 gives 0.5.
@@ -76,7 +76,7 @@ public class ProjectileLaser : Projectile
             HitZone hz = hit.transform.GetComponent<HitZone>();
             if (hz && hz.HitZoneOwner is AgentHuman)
             {
-                if (((AgentHuman)hz.HitZoneOwner).transform == Settings.ignoreTransform)
+                if (hz.HitZoneOwner.transform == Settings.ignoreTransform)
                 {
                     continue;
                 }

@@ -45,7 +45,7 @@ public class cross_screen : MonoBehaviour {
 				intervalVec = Vector3.Lerp(Vector3.zero,intervalVec,delte<1 ? 1 : delte);
 				firstVec = newpos;
 				if(DeltaCall!=null)
-					DeltaCall(gameObject,(Vector2)intervalVec);
+					DeltaCall(gameObject,intervalVec);
 			}
 			else
 				firstVec = newpos;

@@ -62,14 +62,14 @@ public class player_status : MonoBehaviour {
         labelPlayerName.text = heroName;
         labelHP.text = heroCurHP.ToString();
         sliderHP.value = heroCurHP / heroMaxHP;
-        float result = heroCurHP / heroMaxHP;
+        float hpRate = heroCurHP / heroMaxHP;
         // The warning shows at or below 20%, for example at 20 of 100. It is toggled only when its
         // state must change.
-        if (result <= warringRate && objHPWarring.activeSelf == false)
+        if (hpRate <= warringRate && objHPWarring.activeSelf == false)
         {
             objHPWarring.SetActive(true);
         }
-        else if (result > warringRate && objHPWarring.activeSelf)
+        else if (hpRate > warringRate && objHPWarring.activeSelf)
         {
                 objHPWarring.SetActive(false);
         }

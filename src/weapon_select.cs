@@ -57,7 +57,7 @@ public class weapon_select : MonoBehaviour
 	{
         SetMainIcon(gun.WeaponConfig.weaponPic);
 		lblGunName.text = gun.WeaponConfig.weaponName;
-		RefershBullet ((int)gun.AmmoInClip, (int)gun.MaxAmmoInClip);
+		RefershBullet (gun.AmmoInClip, gun.MaxAmmoInClip);
 	}
 
 	private void SetMainIcon (string name)
@@ -186,7 +186,7 @@ public class weapon_select : MonoBehaviour
 		case LevelType.Level_GunKing_type:
 			break;
 		case LevelType.Level_Weapon_Master:
-			GunData heroGun = GunMgr.Instance.GetGunById ((int)LevelSys.Instance.GetHero ().BlackBoard.TempGunData.WeaponID);
+			GunData heroGun = GunMgr.Instance.GetGunById (LevelSys.Instance.GetHero ().BlackBoard.TempGunData.WeaponID);
 			lists = new List<GunData> {heroGun};
 			break;
 		case LevelType.Level_Team_Type:
@@ -195,8 +195,8 @@ public class weapon_select : MonoBehaviour
 			if (gunDatas != null && gunDatas.Count > 0) {
 				lists = gunDatas;
 			} else {
-				GunData heroGun2 = GunMgr.Instance.GetGunById (1101);
-				lists = new List<GunData> { heroGun2 };
+				GunData defaultGun = GunMgr.Instance.GetGunById (1101);
+				lists = new List<GunData> { defaultGun };
 			}
 			break;
 		}
@@ -236,18 +236,18 @@ public class weapon_select : MonoBehaviour
 		case LevelType.Level_GunKing_type:
 			break;
 		case LevelType.Level_Weapon_Master:
-			GunData heroGun = GunMgr.Instance.GetGunById ((int)LevelSys.Instance.GetHero ().BlackBoard.TempGunData.WeaponID);
+			GunData heroGun = GunMgr.Instance.GetGunById (LevelSys.Instance.GetHero ().BlackBoard.TempGunData.WeaponID);
 			lists = new List<GunData> { heroGun };
 			break;
 		case LevelType.Level_Team_Type:
 			break;
 		case LevelType.Level_Escape_Type:
 			if (gunDatas != null && gunDatas.Count > 0) {
-				GunData heroGun2 = GunMgr.Instance.GetGunById (1101);
-				lists = new List<GunData> { heroGun2 };
+				GunData defaultGun = GunMgr.Instance.GetGunById (1101);
+				lists = new List<GunData> { defaultGun };
 			} else {
-				GunData heroGun2 = GunMgr.Instance.GetGunById (1101);
-				lists = new List<GunData> { heroGun2 };
+				GunData defaultGun = GunMgr.Instance.GetGunById (1101);
+				lists = new List<GunData> { defaultGun };
 			}
 			break;
 		}
@@ -266,7 +266,7 @@ public class weapon_select : MonoBehaviour
 		List<GunData> lists = GetResetCombatPack ();
 		SetGun (lists [0]);
 		SetState (lists);
-		updateWeapon ((int)lists [0].WeaponID);
+		updateWeapon (lists [0].WeaponID);
 		return lists;
 	}
 	
@@ -278,7 +278,7 @@ public class weapon_select : MonoBehaviour
 		List<GunData> lists = GerCombatPack ();
 		DeployList (ref lists, data);
 		SetState (lists);
-		updateWeapon ((int)data.WeaponID);
+		updateWeapon (data.WeaponID);
 	}
 	
 	//武器的排序 因为要考虑到枪的安装  所以直接置顶处理吧   置顶后就是主武器
@@ -289,7 +289,6 @@ public class weapon_select : MonoBehaviour
 			return;
 		
 		List<GunData> newlist = new List<GunData> ();
-		int GunType = gun.WeaponConfig.weaponType;
 		// With types [1,2], a new type-1 gun gives [new, old type-2]. A new type-2 gun gives [new,
 		// old type-1].
 		for (int i = 0; i<gunList.Count; i++) {
@@ -330,7 +329,7 @@ public class weapon_select : MonoBehaviour
 		// The switch happens only while CanChange is true.
 		if (outData != null && CanChange) {
 			SetGun (outData);
-			updateWeapon ((int)outData.WeaponID);
+			updateWeapon (outData.WeaponID);
             
         }
     }
@@ -347,7 +346,7 @@ public class weapon_select : MonoBehaviour
 		if (!player)
 			return outData;
 		
-		int currgunID = (int)player.WeaponComponent.GetCurrentWeapon ().WeaponData.WeaponID;
+		int currgunID = player.WeaponComponent.GetCurrentWeapon ().WeaponData.WeaponID;
 		for (int i = 0; i < gunDatas.Count; i++) {
 			if (gunDatas [i].WeaponID != currgunID) {
 				outData = gunDatas [i];
@@ -383,12 +382,12 @@ public class weapon_select : MonoBehaviour
 			if(first)
 			{
 				first = false;
-				if((int)data.MaxAmmoInClip > (int)data.curAttr.magazineSize)
+				if(data.MaxAmmoInClip > data.curAttr.magazineSize)
 				{
 					showColor = true;
 				}
 			}
-			RefershBullet ((int)data.AmmoInClip, (int)data.MaxAmmoInClip);
+			RefershBullet (data.AmmoInClip, data.MaxAmmoInClip);
 		}
 
 		// In these level types the main info is redrawn on every call and the spare slot stays
@@ -400,7 +399,7 @@ public class weapon_select : MonoBehaviour
 		// lastWeaponID starts at -1, so the first gun seen is added to the pack and made main.
 		if (data.WeaponID != lastWeaponID) {
             AddItemToWeaponList(data);
-            lastWeaponID = (int)data.WeaponID;
+            lastWeaponID = data.WeaponID;
             first = true;
             showColor = false;
         }
