@@ -28,11 +28,11 @@ public class ActiveSorceExchangeMode : IActiveMode {
         } else {
             // The first Show only loads the prefab; Init and the refresh run in the load callback,
             // after m_window exists.
-            UIManager.Instance.LoadUI("UI/Prefab/ActiveSorceExchangeInfo", OnLoadRechargeInfo);
+            UIManager.Instance.LoadUI("UI/Prefab/ActiveSorceExchangeInfo", OnLoadExchangeInfo);
         }
     }
 
-    private void OnLoadRechargeInfo(UIBase obj) {
+    private void OnLoadExchangeInfo(UIBase obj) {
         m_window = obj as UISorceExchangeInfo;
         Init();
         // Listeners are added only here, once per loaded window, and removed in Close, so a reused

@@ -179,7 +179,7 @@ public class DataStatistics
 		// Once true, IsPay stays true for the session and the currency total is no longer read.
 		if (!IsPay)
 		{
-			IsPay = ((!(CurrencyMgr.Instance.TotalCostRMB > 0f)) ? false : true);
+			IsPay = CurrencyMgr.Instance.TotalCostRMB > 0f;
 		}
 		tables.Add(data1, state.ToString());
 		tables.Add(data2, getTreasureCount.ToString());
@@ -390,10 +390,10 @@ public class DataStatistics
 	{
 	}
 
-	private void BacthOver(int m_batchGroupID, int key2)
+	private void BacthOver(int batchGroupID, int batchIndex)
 	{
-		// key2 is used as the wave index. The group id is ignored.
-		StatisticsEnemyBatchState(EnemyBatchState.Death, LevelSys.Instance.GetCurLevelID(), key2);
+		// batchIndex is used as the wave index. The group id is ignored.
+		StatisticsEnemyBatchState(EnemyBatchState.Death, LevelSys.Instance.GetCurLevelID(), batchIndex);
 	}
 
 	private void BatchStart(int nGroupID, int nFlockID, int nTriggerCount)

@@ -32,17 +32,17 @@ public class GameNoticeMgr
     {
         if (uiNotice == null)
         {
-            UIManager.Instance.LoadUI("UI/Prefab/GameNotice", loadSign);
-			// Set when the load is requested, before loadSign runs.
+            UIManager.Instance.LoadUI("UI/Prefab/GameNotice", loadNotice);
+			// Set when the load is requested, before loadNotice runs.
 			m_Activation = true;
         }
     }
     
-    private void loadSign(UIBase obj)
+    private void loadNotice(UIBase obj)
     {
         uiNotice = obj as UIGameNotice;
         uiNotice.lblContent.text = HallSys.Instance.noticeInfo.content;
-        // Cleared after copying, so each notice is shown once. loadSign needs noticeInfo set.
+        // Cleared after copying, so each notice is shown once. loadNotice needs noticeInfo set.
         HallSys.Instance.noticeInfo = null; 
         UIEventListener.Get(uiNotice.btnclose).onClick += this.CloseSelf;
     }

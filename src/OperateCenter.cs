@@ -92,7 +92,7 @@ public class OperateCenter
         // Completion counts are added only while the saved event state is Permanent; in any other
         // state the call does nothing. GetLocalData is used without a null check, so the event
         // must already be saved.
-        if ((int)activeModel.GetLocalData(active).State == (int)StorageLevelRewardActionModel.ActiveState.Permanent)
+        if (activeModel.GetLocalData(active).State == (int)StorageLevelRewardActionModel.ActiveState.Permanent)
         {
             activeModel.AddLocalComplateData(active, missionID, complate);
         }
@@ -285,7 +285,7 @@ public class OperateCenter
         {
             // Returns the first entry of the matching type; collectNull is a shared empty list, so
             // callers must not add to it.
-            for (int i = collectInfoList.Count, j = 0; j < i; j++)
+            for (int count = collectInfoList.Count, j = 0; j < count; j++)
             {
                 if (collectInfoList[j].activeType == activeType)
                 {
@@ -328,15 +328,15 @@ public class OperateCenter
         {
             // The saved mission list is seeded with challenge ids, so mission lookups later use
             // challenge_id, not list position.
-            ObscuredInt[] complate = new ObscuredInt[infoData.timed_challenge_info.timed_challenge_reward_list.Count];
+            ObscuredInt[] missionIDs = new ObscuredInt[infoData.timed_challenge_info.timed_challenge_reward_list.Count];
             for (int i = 0; i < infoData.timed_challenge_info.timed_challenge_reward_list.Count; i++)
             {
-                complate[i] = infoData.timed_challenge_info.timed_challenge_reward_list[i].challenge_id;
+                missionIDs[i] = infoData.timed_challenge_info.timed_challenge_reward_list[i].challenge_id;
             }
 
             // Existing saved data for this id is kept as is; the reward list is read only when the
             // event is first seen.
-            activeData = activeModel.AddLocalData(infoData.timed_challenge_info.active_id, (int)infoData.state, complate);
+            activeData = activeModel.AddLocalData(infoData.timed_challenge_info.active_id, infoData.state, missionIDs);
         }
     }
 
@@ -345,13 +345,13 @@ public class OperateCenter
         activeData = activeModel.GetLocalData(infoData.colle_active_info.active_id);
         if (activeData == null)
         {
-            ObscuredInt[] complate = new ObscuredInt[infoData.colle_active_info.exchange_info.Count];
+            ObscuredInt[] missionIDs = new ObscuredInt[infoData.colle_active_info.exchange_info.Count];
             for (int i = 0; i < infoData.colle_active_info.exchange_info.Count; i++)
             {
-                complate[i] = infoData.colle_active_info.exchange_info[i].id;
+                missionIDs[i] = infoData.colle_active_info.exchange_info[i].id;
             }
 
-            activeData = activeModel.AddLocalData(infoData.colle_active_info.active_id, (int)infoData.state, complate);
+            activeData = activeModel.AddLocalData(infoData.colle_active_info.active_id, infoData.state, missionIDs);
         }
 
         for (int i = 0; i < infoData.colle_active_info.exchange_info.Count; i++)
@@ -399,13 +399,13 @@ public class OperateCenter
         activeData = activeModel.GetLocalData(infoData.checkin_info.active_id);
         if (activeData == null)
         {
-            ObscuredInt[] complate = new ObscuredInt[infoData.checkin_info.checkin_goods_info_list.Count];
+            ObscuredInt[] missionIDs = new ObscuredInt[infoData.checkin_info.checkin_goods_info_list.Count];
             for (int i = 0; i < infoData.checkin_info.checkin_goods_info_list.Count; i++)
             {
                 // Check-in missions are keyed by day number instead of an id.
-                complate[i] = infoData.checkin_info.checkin_goods_info_list[i].days;
+                missionIDs[i] = infoData.checkin_info.checkin_goods_info_list[i].days;
             }
-            activeData = activeModel.AddLocalData(infoData.checkin_info.active_id, (int)infoData.state, complate);
+            activeData = activeModel.AddLocalData(infoData.checkin_info.active_id, infoData.state, missionIDs);
             // The day count and last check-in time are cleared only when a new check-in event id
             // is first saved, so progress restarts with each new round.
             CheckinGetCounts.SaveValue = string.Empty;

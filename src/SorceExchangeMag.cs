@@ -59,8 +59,7 @@ public class SorceExchangeMag {
         /// </summary>
         public ObscuredFloat Schedule {
             get {
-                TaskType type = (TaskType) m_Type;
-                schedule = SorceExchangeMag.Ins.GetTaskIntegral(type);
+                schedule = SorceExchangeMag.Ins.GetTaskIntegral((TaskType) m_Type);
                 return schedule;
             }
             set { schedule = value; }
@@ -111,7 +110,7 @@ public class SorceExchangeMag {
         if (!string.Equals(m_storageModel.SaveValue, m_storageModel.actId)) {
             m_storageModel.SaveValue = m_storageModel.actId;
             m_storageModel.Save();
-            ItemMgr.Instance.ClearLocalData((int) m_scorecard.GoodsID);
+            ItemMgr.Instance.ClearLocalData(m_scorecard.GoodsID);
         }
     }
 
@@ -126,7 +125,7 @@ public class SorceExchangeMag {
             TaskInfoData Data = new TaskInfoData();
             Data.m_id = info.challenge_id;
             Data.m_Type = info.challenge_type;
-            Data.m_CompleteConditions = (float) info.number;
+            Data.m_CompleteConditions = info.number;
             // A task with no saved state gets the stored default "0", which is Unfinished0.
             Data.m_ScheduleType = (ItemBtnType) m_storageModel.LoadInfo(dataTypek.TaskState.ToString(), UIHelper.Num(Data.m_id));
             Data.m_name = info.challenge_desc;
@@ -135,7 +134,7 @@ public class SorceExchangeMag {
             Data.m_item.Number = info.goods_num;
 
             UISorceExchangeInfo.UITaskItem.Data DataItem = new UISorceExchangeInfo.UITaskItem.Data();
-            Items _item = DataCenter.Instance.ItemsDB[(int) Data.m_item.GoodsID];
+            Items _item = DataCenter.Instance.ItemsDB[Data.m_item.GoodsID];
             DataItem.m_tConNameV = Data.m_name;
             DataItem.m_sIcoV = _item.pic;
             DataItem.m_tTaskConV = _item.name + "x" + Data.m_item.Number;
@@ -211,21 +210,21 @@ public class SorceExchangeMag {
         // Player progress comes from the unlock count, not from storage, so it is never
         // incremented here. Nothing is counted outside the event.
         if (IsOpen() && taskType != TaskType.Player) {
-            ObscuredFloat num = GetTaskIntegral(taskType);
+            ObscuredFloat progress = GetTaskIntegral(taskType);
             // Progress is stored as a whole number, so each call adds exactly 1.
-            num += 1;
-            m_storageModel.SaveInfo(dataTypek.TaskIntegral.ToString(), taskType.ToString(), UIHelper.Num((int)num));
+            progress += 1;
+            m_storageModel.SaveInfo(dataTypek.TaskIntegral.ToString(), taskType.ToString(), UIHelper.Num((int)progress));
         }
     }
 
     public ObscuredFloat GetTaskIntegral(TaskType taskType) {
-        ObscuredFloat num = 0;
+        ObscuredFloat progress = 0;
         if (taskType == TaskType.Player) {
-            num = LevelPatternMgr.Instance.GetCurUnlockNum();
+            progress = LevelPatternMgr.Instance.GetCurUnlockNum();
         } else {
-            num = m_storageModel.LoadInfo(dataTypek.TaskIntegral.ToString(), taskType.ToString());
+            progress = m_storageModel.LoadInfo(dataTypek.TaskIntegral.ToString(), taskType.ToString());
         }
-        return num;
+        return progress;
     }
 
     #region 任务相关

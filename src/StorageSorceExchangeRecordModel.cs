@@ -29,11 +29,11 @@ public class StorageSorceExchangeRecordModel : StorageModel {
         ObscuredPrefs.SetString(key, value);
     }
 
-    public void SaveInfo(string type, string id, string strae) {
+    public void SaveInfo(string type, string id, string newValue) {
         // Keys join the event id, the base key, the data type and the id, so each event keeps its
         // own states.
         key = LocalStorageHelper.ArrayToString(actId, SaveKey, type, id);
-        value = strae;
+        value = newValue;
         SpecificSave();
     }
 
