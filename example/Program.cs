@@ -25,10 +25,10 @@ public static class Program {
         var info = new CSGetActiveInfoRes { active_type = christmas,
             timed_challenge_info = new TimedChallengeActiveInfo { active_id = 7 }, colle_active_info = new CollectActiveInfo { active_id = 7 } };
         info.timed_challenge_info.timed_challenge_reward_list.Add(new TimedChallengeRewardInfo { challenge_id = 1,
-            challenge_type = (int)SorceExchangeMag.TaskType.Kill, number = 10, challenge_desc = "Kill 10 enemies", goods_type = 1, goods_id = 2101, goods_num = 50 });
+            challenge_type = (int)SorceExchangeMag.TaskType.Kill, number = 10, challenge_desc = "Kill 10 enemies", goods_type = (int)GoodsFactory.Types.TFire_Item, goods_id = 2101, goods_num = 50 });
         info.colle_active_info.exchange_info.Add(new CollectActiveInfo.ExchangeInfo { id = 0, total_exchange_num = 5, rest_exchange_num = 5 });
-        info.colle_active_info.exchange_info[0].cost_element_list.Add(new GoodsInfo { goods_type = 1, goods_id = 2101, goods_num = 30 });
-        info.colle_active_info.exchange_info[0].goods_list.Add(new GoodsInfo { goods_type = 1, goods_id = 1001, goods_num = 2 });
+        info.colle_active_info.exchange_info[0].cost_element_list.Add(new GoodsInfo { goods_type = (int)GoodsFactory.Types.TFire_Item, goods_id = 2101, goods_num = 30 });
+        info.colle_active_info.exchange_info[0].goods_list.Add(new GoodsInfo { goods_type = (int)GoodsFactory.Types.TFire_Item, goods_id = 1001, goods_num = 2 });
         GameServer.SetActive(info);
     }
 

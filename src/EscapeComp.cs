@@ -28,5 +28,5 @@ public class EscapeComp : ModeCompBase
     }
 
     public int SurviveNum() { return ResetsLeft.Keys.Count(a => a.IsAlive); }
-    public int GetHeroResetToBornNum() { int num; ResetsLeft.TryGetValue(LevelSys.Instance.GetHero(), out num); return num; }
+    public int GetHeroResetToBornNum() { int resets; ResetsLeft.TryGetValue(LevelSys.Instance.GetHero(), out resets); return resets; }
 }

@@ -11,18 +11,18 @@ public class LevelPatternMgr {
     }
 
     public int GetCurUnlockNum() {
-        int num;
-        int.TryParse(LocalStorageMgr.Instance.GetLocalData<StorageModel>(GoodsFactory.Types.TFire_LevelUnlockNum).SaveValue, out num);
-        return num;
+        int unlockNum;
+        int.TryParse(LocalStorageMgr.Instance.GetLocalData<StorageModel>(GoodsFactory.Types.TFire_LevelUnlockNum).SaveValue, out unlockNum);
+        return unlockNum;
     }
 
     // The last unlocked level in id order, or null while none is unlocked.
     public LevelAttr GetHighestUnlockLevel() {
-        int num = GetCurUnlockNum();
-        if (num <= 0) {
+        int unlockNum = GetCurUnlockNum();
+        if (unlockNum <= 0) {
             return null;
         }
         var levels = DataCenter.Instance.LevelAttrDB.Values.OrderBy(l => l.id).ToList();
-        return levels[Math.Min(num, levels.Count) - 1];
+        return levels[Math.Min(unlockNum, levels.Count) - 1];
     }
 }

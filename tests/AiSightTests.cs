@@ -24,20 +24,20 @@ public class AiSightTests : GameTest {
     [Fact]
     public void PlayerEyesSeeLivingEnemiesInRange() {
         var me = NewAgent(0, 0, TeamType.Good, Sensor.EyesPlayer, false);
-        var friend = NewAgent(0, 10, TeamType.Bad);
+        var enemy = NewAgent(0, 10, TeamType.Bad);
         NewAgent(0, 2, TeamType.Good);
         EngineHost.Step();
         Assert.False(Is(me, PropertyKey.SeeEnemy));
-        friend.transform.position = new Vector3(0, 0, 3);
+        enemy.transform.position = new Vector3(0, 0, 3);
         EngineHost.Step();
         Assert.True(Is(me, PropertyKey.SeeEnemy));
         me.IsVisible = false;
-        friend.transform.position = new Vector3(0, 0, 10);
+        enemy.transform.position = new Vector3(0, 0, 10);
         EngineHost.Step();
         Assert.True(Is(me, PropertyKey.SeeEnemy));
         me.IsVisible = true;
-        friend.transform.position = new Vector3(0, 0, 3);
-        friend.BlackBoard.Health = 0;
+        enemy.transform.position = new Vector3(0, 0, 3);
+        enemy.BlackBoard.Health = 0;
         EngineHost.Step();
         Assert.False(Is(me, PropertyKey.SeeEnemy));
     }

@@ -20,7 +20,7 @@ public class EscapeModeTests : GameTest, System.IDisposable {
 
     public void Dispose() => comp?.Uninitialize();
 
-    // Escape level 1003 started with a match of the own player and n others (hp 50 i, weapon 12 level i, damage 3 i, AI i).
+    // Escape level 1003 started with a match of the own player and n others (hp 50 i, weapon 1101 level i, damage 3 i, AI i).
     List<Agent> Begin(int n) {
         var match = MatchDataMgr.Instance.GetMatchDataList();
         match.Clear();
@@ -74,7 +74,7 @@ public class EscapeModeTests : GameTest, System.IDisposable {
         Assert.False(BattleMgr.Ins.WaitingReborn);
     }
 
-    // Issue 14: the escape level's start, and the HUD's escape panel; issue 15: the revived player's HP bar.
+    // The escape level's start, the HUD's escape panel and the revived player's HP bar.
     [Fact]
     public void EscapePanelShowsItsCountsAndTicksItsTimerUntilDestroyed() {
         var enemies = Begin(3);
@@ -149,7 +149,7 @@ public class EscapeModeTests : GameTest, System.IDisposable {
         Assert.All(Points.Skip(1), p => Assert.Equal(2, handed.Count(h => h == p)));
     }
 
-    // Issue "AI sight", job 4: SensorEyesMelee in an escape level.
+    // SensorEyesMelee in an escape level.
     [Fact]
     public void MeleeEyesHideFetchSupplyFightNearThenSenseAsMaster() {
         Begin(0);

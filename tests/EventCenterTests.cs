@@ -55,9 +55,9 @@ public class EventCenterTests : GameTest {
         var info = new CSGetActiveInfoRes { active_type = (int)EnmActiveType.EnmActiveTypeChristmas,
             timed_challenge_info = new TimedChallengeActiveInfo { active_id = id }, colle_active_info = new CollectActiveInfo { active_id = id } };
         info.timed_challenge_info.timed_challenge_reward_list.Add(new TimedChallengeRewardInfo { challenge_id = 1, challenge_type = (int)SorceExchangeMag.TaskType.Kill,
-            number = 2, challenge_desc = "击杀2个敌人", goods_type = 1, goods_id = 2101, goods_num = 50 });
+            number = 2, challenge_desc = "击杀2个敌人", goods_type = (int)GoodsFactory.Types.TFire_Item, goods_id = 2101, goods_num = 50 });
         info.timed_challenge_info.timed_challenge_reward_list.Add(new TimedChallengeRewardInfo { challenge_id = 2, challenge_type = (int)SorceExchangeMag.TaskType.Player,
-            number = 3, challenge_desc = "解锁3关", goods_type = 1, goods_id = 1002, goods_num = 1 });
+            number = 3, challenge_desc = "解锁3关", goods_type = (int)GoodsFactory.Types.TFire_Item, goods_id = 1002, goods_num = 1 });
         info.colle_active_info.exchange_info.Add(Exchange(0, 30, Item(1001, 2)));
         info.colle_active_info.exchange_info.Add(Exchange(1, 40, Item(3001, 1, GoodsFactory.Types.TFire_TrueItem), 1));
         GameServer.SetActive(info);

@@ -13,7 +13,7 @@ public class HudWidgetTests : GameTest {
         ui.AddComponent<UICamera>();
     }
 
-    static Transform Object(string name, Vector3 position, Transform parent = null) {
+    static Transform Place(string name, Vector3 position, Transform parent = null) {
         var go = new GameObject(name);
         go.transform.SetParent(parent, false);
         go.transform.position = position;
@@ -23,11 +23,11 @@ public class HudWidgetTests : GameTest {
     [Fact]
     public void EnemyBarFollowsTheHeadAndScales() {
         Cameras();
-        var player = Object("enemy", new Vector3(0, 0, 10));
-        Object("Head", new Vector3(0, 2, 10), player);
-        var bar = Object("enemy_hp", Vector3.zero);
-        var level = Object("label_enemylevel", Vector3.zero, bar).gameObject.AddComponent<UILabel>();
-        var name = Object("label_enemyname", Vector3.zero, bar).gameObject.AddComponent<UILabel>();
+        var player = Place("enemy", new Vector3(0, 0, 10));
+        Place("Head", new Vector3(0, 2, 10), player);
+        var bar = Place("enemy_hp", Vector3.zero);
+        var level = Place("label_enemylevel", Vector3.zero, bar).gameObject.AddComponent<UILabel>();
+        var name = Place("label_enemyname", Vector3.zero, bar).gameObject.AddComponent<UILabel>();
         var slider = bar.gameObject.AddComponent<UISlider>();
         var hp = bar.gameObject.AddComponent<enemy_hp>();
         hp.player = player;
@@ -52,8 +52,8 @@ public class HudWidgetTests : GameTest {
     [Fact]
     public void TaskSignFollowsItsObject() {
         Cameras();
-        var target = Object("task", new Vector3(3, 0, 10));
-        var sign = Object("UI_tasksign", Vector3.zero);
+        var target = Place("task", new Vector3(3, 0, 10));
+        var sign = Place("UI_tasksign", Vector3.zero);
         var task = new GameObject("task_sign").AddComponent<task_sign>();
         task.taskobject = target;
         task.UI_tasksign = sign;

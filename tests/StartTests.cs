@@ -17,7 +17,7 @@ public class StartTests : GameTest {
         OperateCenter.Instance.Dispose();
     }
 
-    // Issue 15: the hall's start loads the running exchange event, so the hero's kills in a battle count toward it.
+    // The hall's start loads the running exchange event, so the hero's kills in a battle count toward it.
     [Fact]
     public void HerosKillsCountTowardTheExchangeEventTheHallLoaded() {
         var now = (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
@@ -46,7 +46,7 @@ public class StartTests : GameTest {
         Assert.All(GameZone.Instance.Enemies, e => Assert.Same(level.GetHero(), e.BlackBoard.VisibleTarget));
     }
 
-    // Issue 14: level 1001's switch points and TriggerFinish condition lead the HUD's arrow.
+    // Level 1001's switch points and TriggerFinish condition lead the HUD's arrow.
     [Fact]
     public void LevelStartLeadsTheArrowThroughItsSwitches() {
         var level = BattleScene.Level(LevelType.Level_Boss_type);
